@@ -171,7 +171,7 @@ public class CarInterface : MonoBehaviour
             // Zoom level 50 gives 0.2 before the track divide; each zoom step above 50 adds 0.002,
             // so zoom 100 gives 0.3. With trackScale 0.5 that is 0.4 and 0.6.
             float scale = (0.2f + (followCar.manualZoomLevel - 50) * 0.002f) / track.trackScale;
-            if (currentCarDisplaySelector == SettingsPanel.CARDISPLAYSELECTORENUM.AUTO)
+            if (currentCarDisplaySelector == SettingsPanel.CARDISPLAYSELECTORENUM.DEFAULT)
             {
 
                 // The scale already holds one divide by trackScale and is now compared against
@@ -393,7 +393,7 @@ public class CarInterface : MonoBehaviour
                 transform.localScale = new Vector3(scale, scale, scale);
 
                 // Scale and if too low, display profile pictures
-                if (SettingsPanel.settings.carDisplaySelectorValue == SettingsPanel.CARDISPLAYSELECTORENUM.AUTO)
+                if (SettingsPanel.settings.carDisplaySelectorValue == SettingsPanel.CARDISPLAYSELECTORENUM.DEFAULT)
                 {
                     // The second part of this condition is already covered by the first, so this
                     // reduces to not showing profile pictures.
@@ -482,9 +482,9 @@ public class CarInterface : MonoBehaviour
             currentCarDisplaySelector = SettingsPanel.settings.carDisplaySelectorValue;
             transform.localScale = new Vector3(scale, scale, scale);
 
-            if (currentCarDisplaySelector == SettingsPanel.CARDISPLAYSELECTORENUM.AUTO)
+            if (currentCarDisplaySelector == SettingsPanel.CARDISPLAYSELECTORENUM.DEFAULT)
             {
-                // A mode change forces a refresh at once; otherwise AUTO only refreshes on a
+                // A mode change forces a refresh at once; otherwise DEFAULT only refreshes on a
                 // threshold crossing.
                 if (prevCarDisplaySelector != currentCarDisplaySelector)
                 {
@@ -564,7 +564,7 @@ public class CarInterface : MonoBehaviour
                 kers.SetActive(car_class.getTeam().isKersEnabled());
 
                 //Get the particle systems for KERS and start/stop them accordingly
-                if (SettingsPanel.settings.qualitySelectorValue != SettingsPanel.QUALITYSELECTORENUM.FAST)
+                if (SettingsPanel.settings.qualitySelectorValue != SettingsPanel.QUALITYSELECTORENUM.BASIC)
                 {
                     kers_particles.GetComponent<ParticleSystem>().Play();
                     kers_particles.gameObject.SetActive(true);
@@ -576,7 +576,7 @@ public class CarInterface : MonoBehaviour
             {
                 //When kers particles have finished and the cooldown timer is over, set update for next loop.
 
-                if (SettingsPanel.settings.qualitySelectorValue != SettingsPanel.QUALITYSELECTORENUM.FAST)
+                if (SettingsPanel.settings.qualitySelectorValue != SettingsPanel.QUALITYSELECTORENUM.BASIC)
                 {
                     kers_particles.gameObject.SetActive(false);
                 }
@@ -588,7 +588,7 @@ public class CarInterface : MonoBehaviour
                 kersAlreadyActive = false;
                 kersCooldown = true;
                 kersCooldownTime = 2.0f;
-                if (SettingsPanel.settings.qualitySelectorValue != SettingsPanel.QUALITYSELECTORENUM.FAST)
+                if (SettingsPanel.settings.qualitySelectorValue != SettingsPanel.QUALITYSELECTORENUM.BASIC)
                 {
                     kers_particles.GetComponent<ParticleSystem>().Stop();
                 }

@@ -36,7 +36,7 @@ public class ChatMessage : MonoBehaviour
 
     public void Update()
     {
-        if (GameDirector.gameDirector.device == GameDirector.DEVICETYPE.DESKTOP && chatText.fontSize < 20)
+        if (!GameDirector.gameDirector.isHandheld && chatText.fontSize < 20)
         {
             chatText.fontSize = 20;
             chatText.color = (new Color(0.2f, 0.2f, 0.2f));

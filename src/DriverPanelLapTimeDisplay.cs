@@ -1,5 +1,4 @@
 using UnityEngine;
-using Viewer;
 using UnityEngine.UI;
 
 /// <summary>
@@ -24,7 +23,7 @@ public class DriverPanelLapTimeDisplay : MonoBehaviour
 
     }
 
-    public void GetDriverID()
+    public int GetDriverID()
     {
         if (isDriver2)
         {
@@ -34,6 +33,7 @@ public class DriverPanelLapTimeDisplay : MonoBehaviour
         {
             driverID = viewerManager.uiContainer.driver1.id;
         }
+        return driverID;
     }
 
     void Update()
@@ -77,7 +77,7 @@ public class DriverPanelLapTimeDisplay : MonoBehaviour
                     Empty(lapContainer_thirdSlot);
                 }
             }
-            else if (viewerManager.uiContainer.positions.isLast(driverID))
+            else if (viewerManager.uiContainer.positions.isLast(driverID, false))
             {
                 // The last driver goes in the bottom slot with up to two cars ahead. Example: last
                 // in 5th shows 3rd, 4th, 5th.

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-using Viewer;
 
 /// <summary>
 /// Turns UI input for one of the two drivers into network messages; every send is skipped while

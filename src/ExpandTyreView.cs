@@ -1,4 +1,4 @@
-using Strategy;
+using static Strategy;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -12,7 +12,7 @@ public class FPSDisplay : MonoBehaviour
     bool collectMemory;
     bool showDebug;
     bool showPing;
-    Viewer.ViewerManager viewer;
+    ViewerManager viewer;
 
     void Update()
     {
@@ -63,7 +63,7 @@ public class FPSDisplay : MonoBehaviour
         }
     }
 
-    public void togglePing(Viewer.ViewerManager viewer)
+    public void togglePing(ViewerManager viewer)
     {
         this.viewer = viewer;
         this.showPing = !this.showPing;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 
 using UnityEngine.SceneManagement;
 
-using Viewer;
 using OBRANO;
 
 /// <summary>
@@ -29,7 +28,7 @@ public class GameDirector : MonoBehaviour
     public float OverrideTemp = 10;
     public bool overrideServerWeather = false;
     public float OverrideWetness = 0;
-    public Viewer.WeatherType OverrideWeatherEnum = Viewer.WeatherType.Clear;
+    public WeatherType OverrideWeatherEnum = WeatherType.Clear;
 
 
     public obraNo_Site_Loader obranoSite;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Viewer;
 
 public class HeaderButtonController : MonoBehaviour
 {

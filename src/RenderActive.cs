@@ -9,7 +9,7 @@ public static class RenderActive{
     /// Show the specified game object.
     /// </summary>
     /// <param name="go">Go.</param>
-	public static void Show(GameObject go){
+	public static void Show(this GameObject go){
         // Null is ignored, so callers can pass optional references.
         if (go != null)
             go.SetActive(true);
@@ -19,7 +19,7 @@ public static class RenderActive{
     /// Hide the specified game object.
     /// </summary>
     /// <param name="go">Go.</param>
-	public static void Hide(GameObject go){
+	public static void Hide(this GameObject go){
         if (go != null)
             go.SetActive(false);
 	}
@@ -30,7 +30,7 @@ public static class RenderActive{
     /// Also show all child game objects.
     /// </summary>
     /// <param name="go">Go.</param>
-	public static void ShowUpdate(GameObject go){
+	public static void ShowUpdate(this GameObject go){
         // Unlike Show, this does not accept null. Only direct children are affected, and they are
         // only activated; their own renderers are left untouched.
         go.SetActive(true);
@@ -61,7 +61,7 @@ public static class RenderActive{
     /// Also hide all child game objects.
     /// </summary>
     /// <param name="go">Go.</param>
-    public static void HideUpdate(GameObject go){
+    public static void HideUpdate(this GameObject go){
         // The object itself stays active and is hidden through alpha and disabled components, so
         // its scripts keep running. Its direct children, however, are deactivated.
         go.SetActive(true);

@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in keeps one world, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from an empty world with a fresh settings file.
+/// </summary>
+public abstract class Scene : IDisposable
+{
+    protected Scene()
+    {
+        PlayerLoop.Reset();
+        GameDirector.gameDirector = null;
+        Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
+        PlayerPrefs.Reload();
+    }
+
+    public void Dispose()
+    {
+        PlayerLoop.Reset();
+    }
+}
