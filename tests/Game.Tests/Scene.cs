@@ -23,3 +23,17 @@ public abstract class Scene : IDisposable
         PlayerLoop.Reset();
     }
 }
+
+public static class Repository
+{
+    // The checkout: the folder above the build output that holds src/Game.csproj.
+    public static string Root
+    {
+        get
+        {
+            string dir = System.AppContext.BaseDirectory;
+            while (!System.IO.File.Exists(System.IO.Path.Combine(dir, "src", "Game.csproj"))) dir = System.IO.Path.GetDirectoryName(dir);
+            return dir;
+        }
+    }
+}
