@@ -80,13 +80,10 @@ namespace Network {
         }
 
         public void writeString(string data) {
-            // The prefix is the character count, but the bytes that follow are UTF-8. The two
-            // differ once any character is outside ASCII.
-            int len = data.Length;
-            writeInt(len);//this is needed for network ops
-
+            // The prefix is the UTF-8 byte count, as getString reads it.
             UTF8Encoding ue = new UTF8Encoding();
             byte[] result = ue.GetBytes(data);
+            writeInt(result.Length);//this is needed for network ops
             addToArray(result);//do it directly.
         }
 

@@ -14,7 +14,7 @@ public class MessageStructTests
         m.writeShort(300);
         m.writeByte(9);
         m.writeBool(true);
-        m.writeString("Monza");
+        m.writeString("Monza São Paulo");
 
         MessageStruct r = new MessageStruct(m.getBytes());
         Assert.Equal(-7, r.getInt());
@@ -24,7 +24,7 @@ public class MessageStructTests
         Assert.Equal(300, r.getShort());
         Assert.Equal(9, r.getByte());
         Assert.True(r.getBool());
-        Assert.Equal("Monza", r.getString());
+        Assert.Equal("Monza São Paulo", r.getString());
         Assert.Equal(0, r.getBytesLeft());
     }
 
