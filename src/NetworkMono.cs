@@ -39,7 +39,7 @@ public class NetworkMono : MonoBehaviour
     /// </summary>
     public GameObject carPrefab;
 
-    public float pingInterval = 2f;
+    private const float pingInterval = 2f;
 
     private ConnectionPhase phase = ConnectionPhase.DISCONNECTED;
     private readonly ConcurrentQueue<MessageStruct> received = new ConcurrentQueue<MessageStruct>();
@@ -87,9 +87,32 @@ public class NetworkMono : MonoBehaviour
     }
 
     /// <summary>
-    /// Each argument is written by its runtime type; a message sent without a link is dropped.
+    /// A message sent without a link is dropped.
     /// </summary>
     public void sendMessage(message msg, params object[] args)
+    {
+        MessageStruct data = frame(msg, args);
+        lock (sendLock)
+        {
+            if (stream == null)
+            {
+                return;
+            }
+            try
+            {
+                stream.Write(data.getBytes(), 0, data.getLength());
+            }
+            catch (Exception)
+            {
+                dropped = true;
+            }
+        }
+    }
+
+    /// <summary>
+    /// One framed message; each argument is written by its runtime type.
+    /// </summary>
+    public static MessageStruct frame(message msg, params object[] args)
     {
         MessageStruct payload = new MessageStruct();
         payload.writeInt((int)msg);
@@ -108,24 +131,10 @@ public class NetworkMono : MonoBehaviour
                 default: throw new ArgumentException("cannot send a " + arg.GetType().Name);
             }
         }
-        MessageStruct frame = new MessageStruct();
-        frame.writeInt(payload.getLength());
-        frame.writeBytes(payload);
-        lock (sendLock)
-        {
-            if (stream == null)
-            {
-                return;
-            }
-            try
-            {
-                stream.Write(frame.getBytes(), 0, frame.getLength());
-            }
-            catch (Exception)
-            {
-                dropped = true;
-            }
-        }
+        MessageStruct framed = new MessageStruct();
+        framed.writeInt(payload.getLength());
+        framed.writeBytes(payload);
+        return framed;
     }
 
     private void connect()
@@ -577,14 +586,16 @@ public class NetworkMono : MonoBehaviour
         int teamId = m.getInt();
         string name = m.getString();
         int gridPosition = m.getInt();
+        // After a reconnect the driver is already known and keeps his car.
+        if (track.hasCar(driverId))
+        {
+            return;
+        }
         Car car = track.addCar(driverId, carNumber);
         car.setTeamId(teamId);
         car.setName(name);
         car.setGridPosition(gridPosition);
-        Team team = track.getTeam(teamId);
-        viewer.addDriverTimePanel(driverId, name, team.getName(), gridPosition, carNumber, team.getColor32());
-
-        if (carPrefab != null && viewer.m_car_objects.transform.Find("DRIVERCAR" + driverId) == null)
+        if (carPrefab != null)
         {
             GameObject carObject = (GameObject)Instantiate(carPrefab);
             carObject.name = "DRIVERCAR" + driverId;
@@ -592,6 +603,8 @@ public class NetworkMono : MonoBehaviour
             car.car_interface = carObject.GetComponent<CarInterface>();
             car.car_interface.attachCarClass(car, track);
         }
+        Team team = track.getTeam(teamId);
+        viewer.addDriverTimePanel(driverId, name, team.getName(), gridPosition, carNumber, team.getColor32());
     }
 
     private void driverMode(Car car, int mode)

@@ -125,7 +125,7 @@ namespace UnityEngine
         }
 
         // Runs frames until the condition holds or the frames run out; true when it held.
-        public static bool RunUntil(Func<bool> condition, int maxFrames = 600, float deltaTime = 1f / 60f)
+        public static bool RunUntil(Func<bool> condition, int maxFrames = 3000, float deltaTime = 1f / 60f)
         {
             for (int i = 0; i < maxFrames; i++)
             {

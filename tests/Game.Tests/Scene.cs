@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Network;
 using UnityEngine;
 using Xunit;
 
@@ -18,8 +21,31 @@ public abstract class Scene : IDisposable
         PlayerPrefs.Reload();
     }
 
+    readonly List<Server.RaceServer> servers = new List<Server.RaceServer>();
+
+    /// <summary>
+    /// The stand-in race server on a free port, stopped when the test ends.
+    /// </summary>
+    protected Server.RaceServer startRace()
+    {
+        Server.RaceServer server = new Server.RaceServer(0, 9, 5);
+        server.Start();
+        servers.Add(server);
+        return server;
+    }
+
+    /// <summary>
+    /// What the client sent to the server with this id, each read past the id.
+    /// </summary>
+    public static List<MessageStruct> sent(Server.RaceServer server, message id)
+    {
+        lock (server.received)
+            return server.received.Select(m => new MessageStruct(m.getBytes())).Where(m => (message)m.getInt() == id).ToList();
+    }
+
     public void Dispose()
     {
+        foreach (Server.RaceServer server in servers) server.Stop();
         PlayerLoop.Reset();
     }
 }

@@ -1,0 +1,51 @@
+using System.Linq;
+using Network;
+using UnityEngine;
+using Xunit;
+
+public class NetworkMonoTests : Scene
+{
+    static int phases(Server.RaceServer server, int phase)
+    {
+        return sent(server, message.CONNECTION_INFO).Count(m => m.getInt() == phase);
+    }
+
+    [Fact]
+    public void TheViewerJoinsTheRaceAndTakesItIn()
+    {
+        Server.RaceServer server = startRace();
+        RaceView view = RaceView.joinedTo(server, 1002);
+
+        Assert.True(PlayerLoop.RunUntil(() => phases(server, 3) == 1));
+        MessageStruct hello = sent(server, message.CONNECTION_INFO).First();
+        Assert.Equal(new[] { 1, 9, 5, 1002 }, new[] { hello.getInt(), hello.getInt(), hello.getInt(), hello.getInt() });
+        Track track = view.viewer.track_object.m_track;
+        Assert.Equal(5, track.getId());
+        Assert.Equal(3, track.getTeams().Count);
+        Assert.Equal(6, track.getCars().Count);
+        Assert.Equal("Driver 21", track.getCar(21).getName());
+        Assert.Equal(1002, view.viewer.track_object.m_LocalManager.getId());
+        Assert.Equal(21, view.ui.driver1.id);
+        Assert.Equal(22, view.ui.driver2.id);
+        Assert.True(track.getCar(22).isLocal());
+
+        Assert.True(PlayerLoop.RunUntil(() => track.getCar(11).getRaceProgress() > 0 && view.ui.ping.text == "A"));
+        Assert.Equal("LAP 1/10", view.ui.lap_counter.GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    [Fact]
+    public void ADroppedLinkShowsTheReconnectPanelAndReconnectingTakesTheRaceAgain()
+    {
+        Server.RaceServer server = startRace();
+        RaceView view = RaceView.joinedTo(server, 1001);
+        Assert.True(PlayerLoop.RunUntil(() => phases(server, 3) == 1));
+        Assert.False(view.viewer.reconnect_panel.activeSelf);
+
+        server.DropClients();
+        Assert.True(PlayerLoop.RunUntil(() => view.viewer.reconnect_panel.activeSelf));
+
+        view.network.tryReconnect(1, true);
+        Assert.True(PlayerLoop.RunUntil(() => server.connections == 2 && phases(server, 3) == 2));
+        Assert.Equal(6, view.viewer.track_object.m_track.getCars().Count);
+    }
+}
