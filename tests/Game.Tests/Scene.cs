@@ -34,6 +34,19 @@ public abstract class Scene : IDisposable
         return server;
     }
 
+    readonly List<Server.WebSite> sites = new List<Server.WebSite>();
+
+    /// <summary>
+    /// The stand-in web site for that race on a free port, stopped when the test ends.
+    /// </summary>
+    protected Server.WebSite startSite(Server.RaceServer race)
+    {
+        Server.WebSite site = new Server.WebSite(race);
+        site.Start(0);
+        sites.Add(site);
+        return site;
+    }
+
     /// <summary>
     /// What the client sent to the server with this id, each read past the id.
     /// </summary>
@@ -46,6 +59,7 @@ public abstract class Scene : IDisposable
     public void Dispose()
     {
         foreach (Server.RaceServer server in servers) server.Stop();
+        foreach (Server.WebSite site in sites) site.Stop();
         PlayerLoop.Reset();
     }
 }
