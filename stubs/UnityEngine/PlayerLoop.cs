@@ -106,6 +106,9 @@ namespace UnityEngine
     {
         public static bool quitRequested { get; internal set; }
 
+        // No coroutine is left running.
+        public static bool idle { get { return Coroutine.running.Count == 0; } }
+
         // One frame: Start for new behaviours, Update, the coroutines, LateUpdate and OnGUI.
         public static void Frame(float deltaTime = 1f / 60f)
         {

@@ -100,16 +100,8 @@ public class RaceView
         ui.driver1 = driverPanel(ui.view_drivers[0]);
         ui.driver2 = driverPanel(ui.view_drivers[1]);
 
-        splash = new GameObject("Splash");
-        splash.SetActive(false);
-        loader = splash.AddComponent<LoadSceneObjects>();
-        loader.loading_bar = add<Image>(splash, "LOADING_BAR");
-        loader.loading_text = add<Text>(splash, "LOADING_TEXT");
-        loader.loading_text_amount = add<Text>(splash, "LOADING_AMOUNT");
-        loader.pingValue = add<Text>(splash, "PING");
-        loader.connectionText = add<Text>(splash, "CONNECTION");
-        loader.loading_flare = (RectTransform)at(splash, "FLARE").transform;
-        loader.header = at(splash, "HEADER");
+        loader = makeSplash();
+        splash = loader.gameObject;
 
         viewerObject = new GameObject("VIEWER");
         viewerObject.SetActive(false);
@@ -138,6 +130,24 @@ public class RaceView
 
         splash.SetActive(true);
         viewerObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// The Splash of the SceneLoading scene with its loading bar and texts, not yet awake.
+    /// </summary>
+    public static LoadSceneObjects makeSplash()
+    {
+        GameObject splash = new GameObject("Splash");
+        splash.SetActive(false);
+        LoadSceneObjects loader = splash.AddComponent<LoadSceneObjects>();
+        loader.loading_bar = add<Image>(splash, "LOADING_BAR");
+        loader.loading_text = add<Text>(splash, "LOADING_TEXT");
+        loader.loading_text_amount = add<Text>(splash, "LOADING_AMOUNT");
+        loader.pingValue = add<Text>(splash, "PING");
+        loader.connectionText = add<Text>(splash, "CONNECTION");
+        loader.loading_flare = (RectTransform)at(splash, "FLARE").transform;
+        loader.header = at(splash, "HEADER");
+        return loader;
     }
 
     DriverInterface driverPanel(GameObject panel)
