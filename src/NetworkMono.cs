@@ -140,9 +140,11 @@ public class NetworkMono : MonoBehaviour
     private void connect()
     {
         object[] settings = GameDirector.gameDirector.connectionSettings;
+        string host = (string)settings[0];
+        int port = (int)settings[1];
         int id = ++connection;
         phase = ConnectionPhase.CONNECTING;
-        Thread reader = new Thread(() => run(id, (string)settings[0], (int)settings[1]));
+        Thread reader = new Thread(() => run(id, host, port));
         reader.IsBackground = true;
         reader.Start();
     }

@@ -13,11 +13,14 @@ public class UniWebView : MonoBehaviour
     public delegate void EvalJavaScriptFinishedDelegate(UniWebView webView, string result);
     public delegate UniWebViewEdgeInsets InsetsForScreenOreitationDelegate(UniWebView webView, UniWebViewOrientation orientation);
 
+    // No page asks to close and no screen turns here, so those two events are never raised.
+#pragma warning disable CS0067
     public event ReceivedMessageDelegate OnReceivedMessage;
     public event LoadCompleteDelegate OnLoadComplete;
     public event WebViewShouldCloseDelegate OnWebViewShouldClose;
     public event EvalJavaScriptFinishedDelegate OnEvalJavaScriptFinished;
     public event InsetsForScreenOreitationDelegate InsetsForScreenOreitation;
+#pragma warning restore CS0067
 
     public readonly List<string> addedScripts = new List<string>();
     public readonly List<string> evaluatedScripts = new List<string>();

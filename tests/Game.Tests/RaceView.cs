@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -38,6 +39,27 @@ public class RaceView
         return at(root, path).AddComponent<T>();
     }
 
+    /// <summary>
+    /// Stands in for a prefab instance: every text, image and object field of the component that
+    /// is still empty gets a child of its own, named after the field.
+    /// </summary>
+    public static T prefab<T>(GameObject root) where T : Component
+    {
+        T component = root.AddComponent<T>();
+        foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (field.GetValue(component) != null) continue;
+            if (field.FieldType == typeof(Text)) field.SetValue(component, add<Text>(root, field.Name));
+            else if (field.FieldType == typeof(Text[])) field.SetValue(component, new[] { add<Text>(root, field.Name + "/0"), add<Text>(root, field.Name + "/1"), add<Text>(root, field.Name + "/2") });
+            else if (field.FieldType == typeof(Image)) field.SetValue(component, add<Image>(root, field.Name));
+            else if (field.FieldType == typeof(Image[])) field.SetValue(component, new[] { add<Image>(root, field.Name) });
+            else if (field.FieldType == typeof(Button)) field.SetValue(component, add<Button>(root, field.Name));
+            else if (field.FieldType == typeof(GameObject)) field.SetValue(component, at(root, field.Name));
+            else if (field.FieldType == typeof(GameObject[])) field.SetValue(component, new[] { at(root, field.Name) });
+        }
+        return component;
+    }
+
     public RaceView()
     {
         Screen.width = 2048;
@@ -48,8 +70,26 @@ public class RaceView
         gameDirector.AddComponent<Translations>().loadTranslations("en");
 
         GameObject pool = new GameObject("OBJECT_POOL");
-        at(pool, "CHAT_BASES");
-        at(pool, "TIME_ROW");
+        GameObject chatPool = at(pool, "CHAT_BASES");
+        for (int i = 0; i < 8; i++)
+        {
+            GameObject line = new GameObject("CHAT_BASE(Clone)");
+            line.transform.SetParent(chatPool.transform, false);
+            line.AddComponent<Text>();
+            add<Text>(line, "CHAT_MANAGER").gameObject.AddComponent<Outline>();
+            line.AddComponent<ChatMessage>();
+        }
+        GameObject rowPool = at(pool, "TIME_ROW");
+        for (int i = 0; i < 6; i++)
+        {
+            GameObject row = new GameObject("LAPTIME_BASE(Clone)");
+            row.SetActive(false);
+            row.transform.SetParent(rowPool.transform, false);
+            at(row, "Container/LEADERBOARD");
+            at(row, "Container").AddComponent<Image>();
+            row.AddComponent<FixScrollRect>();
+            prefab<TimeRow>(row);
+        }
         at(pool, "TYRE_PANELS");
         GameObject guiPool = at(pool, "GUI/LANDSCAPE");
 
@@ -80,6 +120,9 @@ public class RaceView
         at(ui.header, "SETTINGS_PLACE_BUTTON");
         ui.chat_panel = at(gui, "CHAT");
         at(ui.chat_panel, "CHAT_CONTAINER/CHAT_SCROLL");
+        at(ui.chat_panel, "CHAT_CONTAINER").AddComponent<ScrollRect>();
+        ui.allTutorials = new GameObject[0];
+        ui.tutorialPanel = at(gui, "TUTORIAL");
         ui.commentary_panel = at(gui, "COMMENTARY");
         add<Text>(ui.commentary_panel, "COMMENTARY_VALUE");
         ui.victory = at(gui, "VICTORY");
@@ -90,7 +133,13 @@ public class RaceView
         add<Text>(ui.victory, "CONTAINER/OBJECTIVE_YOU_GOT_AMOUNT_BACK/OBJECTIVE_YOU_GOT_AMOUNT");
         ui.laptime_container = at(gui, "LAPTIME_CONTAINER");
         at(ui.laptime_container, "ObjectiveLine");
+        at(ui.laptime_container, "LAPTIMES").AddComponent<ScrollRect>();
         ui.positions = add<Positions>(ui.laptime_container, "LAPTIMES/LAPTIME_CONTENT");
+        ui.laptime_board = ui.positions.gameObject.AddComponent<TimesPanel>();
+        ui.positions.gameObject.AddComponent<VerticalLayoutGroup>();
+        ui.positions.time_panel = ui.laptime_board;
+        ui.laptimes = ui.laptime_container.AddComponent<Laptimes>();
+        ui.laptimes.laptime_content = ui.positions.gameObject;
         ui.strategy_panel = at(gui, "STRATEGY");
         ui.settings_panel = at(gui, "SETTINGS");
         ui.car_information = add<CarPanel>(gui, "CAR_INFORMATION");
@@ -113,7 +162,16 @@ public class RaceView
         cameraObject.AddComponent<VignetteAndChromaticAberration>();
         cameraObject.AddComponent<ColorWashEffect>();
         viewer.following = follow;
+        viewer.LightRainFX = at(viewerObject, "LIGHT_RAIN");
+        viewer.MedRainFX = at(viewerObject, "MEDIUM_RAIN");
+        viewer.HeavyRainFX = at(viewerObject, "HEAVY_RAIN");
+        viewer.Overcast = new WeatherOverlaySettings();
+        viewer.LightRain = new WeatherOverlaySettings();
+        viewer.MedRain = new WeatherOverlaySettings();
+        viewer.HeavyRain = new WeatherOverlaySettings();
         viewer.guiLandscape = guiPool.transform;
+        ui.strat1 = prefab<StrategyInterface>(at(viewerObject, "STRATEGY_1"));
+        ui.strat2 = prefab<StrategyInterface>(at(viewerObject, "STRATEGY_2"));
         GameObject track = at(viewerObject, "Track");
         track.AddComponent<TrackObject>();
         at(track, "CARS");
