@@ -304,8 +304,8 @@ public class NetworkMono : MonoBehaviour
                 int driverId = m.getInt();
                 int position = m.getInt();
                 track.getCar(driverId).setPosition(position);
-                viewer.setPositionTimePanelPositions(driverId, position);
                 viewer.setPositionTimePanel(driverId, position);
+                viewer.setPositionTimePanelPositions(driverId, position);
                 break;
             }
             case message.DRIVER_MODE:

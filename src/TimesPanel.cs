@@ -564,7 +564,7 @@ public class TimesPanel : MonoBehaviour
 			}
 			else 
 			{
-				invalid = validate();
+				invalid = !validate();
 			}
 		}
 

@@ -80,7 +80,7 @@ public class RaceView
             line.AddComponent<ChatMessage>();
         }
         GameObject rowPool = at(pool, "TIME_ROW");
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < 8; i++)
         {
             GameObject row = new GameObject("LAPTIME_BASE(Clone)");
             row.SetActive(false);
@@ -103,14 +103,16 @@ public class RaceView
         ui.sensivityText = add<Text>(gui, "SENSITIVITY");
         ui.lap_counter = at(gui, "HEADER_PANEL/BG_LAP_COUNTER/LAP_COUNTER");
         ui.lap_counter.AddComponent<Text>();
-        foreach (string path in new[] { "HEADER_PANEL/CHAT_BUTTON/CHAT_ALERT", "HEADER_PANEL/TEMP_VALUE", "HEADER_PANEL/WEATHER_ICON", "HEADER_PANEL/WATER_VALUE", "HEADER_PANEL/WATER_PANEL/WATER_FULL" })
+        foreach (string path in new[] { "HEADER_PANEL/CHAT_BUTTON/CHAT_ALERT", "HEADER_PANEL/TEMP_VALUE", "HEADER_PANEL/WEATHER_ICON", "HEADER_PANEL/WATER_VALUE" })
         {
             add<Text>(gui, path);
         }
+        add<Image>(gui, "HEADER_PANEL/WATER_PANEL/WATER_FULL");
         ui.ping = add<Text>(gui, "HEADER_PANEL/PING");
         ui.header = at(gui, "HEADER");
         HeaderButtonController header = ui.header.AddComponent<HeaderButtonController>();
         header.buttons = new GameObject[4];
+        header.drsActive = add<Text>(ui.header, "DRS");
         string[] names = { "VIEW_BUTTON", "CHAT_BUTTON", "STRATEGY_BUTTON", "SETTINGS_BUTTON" };
         for (int i = 0; i < 4; i++)
         {
@@ -127,9 +129,10 @@ public class RaceView
         add<Text>(ui.commentary_panel, "COMMENTARY_VALUE");
         ui.victory = at(gui, "VICTORY");
         add<Text>(ui.victory, "CONTAINER/RACE_FINISHED_BACK/RACE_FINISHED_TEXT");
+        add<Image>(ui.victory, "CONTAINER/RACE_FINISHED_BACK").material = new Material(Shader.Find("UI/Gradient"));
         add<Image>(ui.victory, "CONTAINER/PLACE");
         add<Text>(ui.victory, "CONTAINER/OBJECTIVE_TEXT");
-        add<Image>(ui.victory, "CONTAINER/OBJECTIVE_ICON");
+        add<Text>(ui.victory, "CONTAINER/OBJECTIVE_ICON");
         add<Text>(ui.victory, "CONTAINER/OBJECTIVE_YOU_GOT_AMOUNT_BACK/OBJECTIVE_YOU_GOT_AMOUNT");
         ui.laptime_container = at(gui, "LAPTIME_CONTAINER");
         at(ui.laptime_container, "ObjectiveLine");
