@@ -32,6 +32,10 @@ namespace Server
         public readonly List<DriverEntry> drivers = new List<DriverEntry>();
         public readonly List<MessageStruct> received = new List<MessageStruct>();
 
+        // Each user's saved settings by SAVE_SETTING slot: sound, volume, car display, car icon,
+        // sensitivity, timing table, GUI scale, quality.
+        public readonly Dictionary<int, int[]> settings = new Dictionary<int, int[]>();
+
         readonly TcpListener listener;
         readonly List<Client> clients = new List<Client>();
         readonly DateTime start = DateTime.UtcNow;
@@ -150,7 +154,12 @@ namespace Server
                 foreach (DriverEntry d in drivers)
                     client.send(message.DRIVER_INIT, d.id, d.number, d.teamId, d.name, d.grid);
                 TeamEntry own = teamOf(client.userId);
-                if (own != null) client.send(message.MANAGER_INIT, own.ownerUserId, own.managerName, own.id);
+                if (own != null)
+                {
+                    client.send(message.MANAGER_INIT, own.ownerUserId, own.managerName, own.id);
+                    int[] saved = savedSettings(client.userId);
+                    client.send(message.ALL_SETTINGS, saved[1], saved[0] == 1, saved[2], saved[3], saved[5] == 1, saved[6], saved[4], saved[7]);
+                }
                 client.send(message.RACE_STATE, 1);
                 lock (laps)
                 {
@@ -186,6 +195,15 @@ namespace Server
             }
         }
 
+        int[] savedSettings(int userId)
+        {
+            lock (settings)
+            {
+                if (!settings.ContainsKey(userId)) settings[userId] = new[] { 1, 100, 0, 0, 25, 1, 100, 4 };
+                return settings[userId];
+            }
+        }
+
         void answer(Client client, MessageStruct m)
         {
             lock (received) received.Add(new MessageStruct(m.getBytes()));
@@ -214,6 +232,12 @@ namespace Server
                 case message.KERS_ACTIVATE:
                     broadcast(message.KERS_ACTIVATE, m.getFloat(), m.getInt(), m.getBool());
                     break;
+                case message.SAVE_SETTING:
+                {
+                    int slot = m.getInt();
+                    savedSettings(client.userId)[slot] = m.getInt();
+                    break;
+                }
                 case message.STINT_INFO:
                 {
                     int driverId = m.getInt();

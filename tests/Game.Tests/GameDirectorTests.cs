@@ -20,3 +20,24 @@ public class GameDirectorTests : Scene
         Assert.Same(director, GameDirector.gameDirector);
     }
 }
+
+public class QuitTests : Scene
+{
+    static void tap(string key)
+    {
+        Input.Press(key);
+        PlayerLoop.Frame();
+        Input.Release(key);
+        PlayerLoop.Frame();
+    }
+
+    [Fact]
+    public void EscapeTwiceQuits()
+    {
+        new GameObject("GAME_DIRECTOR").AddComponent<GameDirector>();
+        tap("escape");
+        Assert.False(PlayerLoop.quitRequested);
+        tap("escape");
+        Assert.True(PlayerLoop.quitRequested);
+    }
+}

@@ -272,22 +272,22 @@ public class LiveRaceRulesTests : Scene
 
         StrategyRelay relay = new GameObject("STINT_2").AddComponent<StrategyRelay>();
         relay.stint_id = 2;
-        view.ui.strat1.fuelAmount[2] = 125;
-        relay.sendFuelAmount();
-        view.ui.strat1.fuelAmount[2] = -3;
-        relay.sendFuelAmount();
-        Assert.True(PlayerLoop.RunUntil(() => sent(server, message.STINT_INFO).Count == 2));
-        Assert.Equal(new[] { 120, 0 }, sent(server, message.STINT_INFO).Select(m => { m.getInt(); m.getInt(); m.getInt(); return m.getInt(); }));
-
         CarPanel panel = view.ui.car_information;
         panel.changeCarClass(car);
         panel.relay = relay;
-        relay.fuelAmount = 0;
         Assert.Equal(20, panel.estimateLapsLeft(), 3);
         relay.fuelAmount = 60;
         Assert.Equal(24, panel.estimateLapsLeft(), 3);
         car.fuelPerLap = 0;
         Assert.Equal(200, panel.estimateLapsLeft(), 3);
+
+        view.ui.strat1.fuelAmount[2] = 125;
+        relay.sendFuelAmount();
+        Assert.Equal(120, relay.fuelAmount);
+        view.ui.strat1.fuelAmount[2] = -3;
+        relay.sendFuelAmount();
+        Assert.True(PlayerLoop.RunUntil(() => sent(server, message.STINT_INFO).Count == 2));
+        Assert.Equal(new[] { 120, 0 }, sent(server, message.STINT_INFO).Select(m => { m.getInt(); m.getInt(); m.getInt(); return m.getInt(); }));
     }
 
     [Fact]

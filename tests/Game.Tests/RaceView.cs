@@ -126,7 +126,8 @@ public class RaceView
         ui.allTutorials = new GameObject[0];
         ui.tutorialPanel = at(gui, "TUTORIAL");
         ui.commentary_panel = at(gui, "COMMENTARY");
-        add<Text>(ui.commentary_panel, "COMMENTARY_VALUE");
+        Text commentary = add<Text>(ui.commentary_panel, "COMMENTARY_VALUE");
+        commentary.gameObject.AddComponent<CommentaryPanel>().text_object = commentary;
         ui.victory = at(gui, "VICTORY");
         add<Text>(ui.victory, "CONTAINER/RACE_FINISHED_BACK/RACE_FINISHED_TEXT");
         add<Image>(ui.victory, "CONTAINER/RACE_FINISHED_BACK").material = new Material(Shader.Find("UI/Gradient"));
@@ -145,6 +146,12 @@ public class RaceView
         ui.laptimes.laptime_content = ui.positions.gameObject;
         ui.strategy_panel = at(gui, "STRATEGY");
         ui.settings_panel = at(gui, "SETTINGS");
+        SettingsPanel settings = prefab<SettingsPanel>(ui.settings_panel);
+        settings.GUIContainer = ui;
+        foreach (Button selector in new[] { settings.soundSelector, settings.carDisplaySelector, settings.carIconSelector, settings.timingDisplaySelector, settings.qualityDisplaySelector })
+        {
+            add<Text>(selector.gameObject, "VALUE");
+        }
         ui.car_information = add<CarPanel>(gui, "CAR_INFORMATION");
         ui.car_information_arrow = at(gui, "CAR_INFORMATION_ARROW");
         ui.view_drivers = new[] { at(gui, "VIEW_DRIVER_1"), at(gui, "VIEW_DRIVER_2") };
