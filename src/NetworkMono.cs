@@ -72,8 +72,8 @@ public class NetworkMono : MonoBehaviour
     }
 
     /// <summary>
-    /// Closes the link and opens it again; the server then sends the race again. With showPanel a
-    /// failed attempt shows the reconnect panel.
+    /// Closes the link and opens it again; the server then sends the race again. A link that
+    /// fails shows the reconnect panel, as any drop does.
     /// </summary>
     public void tryReconnect(int attempt, bool showPanel)
     {

@@ -13,31 +13,24 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return (float)(DateTime.Now - System.Diagnostics.Process.GetCurrentProcess().StartTime).TotalSeconds; } }
 
         internal static void advance(float dt)
         {
             frameCount++;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             smoothDeltaTime = frameCount == 1 ? deltaTime : smoothDeltaTime + (deltaTime - smoothDeltaTime) * 0.2f;
             time += deltaTime;
         }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { None = 0, Tab = 9, Escape = 27 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     // The host presses and releases keys (by Unity's names: "a", "left", "escape", ...) and moves
@@ -55,10 +48,9 @@ namespace UnityEngine
         public static void Release(string key) { if (held.Remove(key)) up.Add(key); }
         internal static void endFrame() { down.Clear(); up.Clear(); }
 
-        static string keyName(KeyCode key) { return key == KeyCode.Return ? "return" : key.ToString().ToLowerInvariant(); }
+        static string keyName(KeyCode key) { return key.ToString().ToLowerInvariant(); }
 
         public static bool GetKey(string name) { return held.Contains(name); }
-        public static bool GetKey(KeyCode key) { return GetKey(keyName(key)); }
         public static bool GetKeyDown(string name) { return down.Contains(name); }
         public static bool GetKeyDown(KeyCode key) { return GetKeyDown(keyName(key)); }
         public static bool GetKeyUp(string name) { return up.Contains(name); }
@@ -67,7 +59,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return touches[index]; }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3 }
 
     public static class Screen
     {
@@ -91,7 +83,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static int targetFrameRate { get; set; }
         public static bool runInBackground { get; set; }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "racegame-player");
 
@@ -129,10 +120,7 @@ namespace UnityEngine
         public static void SetString(string key, string value) { prefs[key] = value; }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { string v; int i; return prefs.TryGetValue(key, out v) && int.TryParse(v, out i) ? i : defaultValue; }
-        public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { string v; return prefs.TryGetValue(key, out v) ? v : defaultValue; }
-        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-        public static void DeleteAll() { prefs.Clear(); Save(); }
 
         public static void Save()
         {
@@ -192,7 +180,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Additive = 1 }
 
     public struct Scene
     {

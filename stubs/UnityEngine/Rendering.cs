@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ImageEffectAllowedInSceneView : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
@@ -22,13 +21,13 @@ namespace UnityEngine
 
     public class ScriptableObject : Object { }
 
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum AudioType { UNKNOWN = 0, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum PrimitiveType { Sphere = 0, Quad = 5 }
+    public enum CameraClearFlags { SolidColor = 2 }
+    public enum FilterMode { Bilinear = 1, Trilinear = 2 }
+    public enum TextureFormat { ARGB32 = 5 }
+    public enum AudioType { MPEG = 13 }
+    public enum FontStyle { Normal, Bold }
+    public enum TextAnchor { MiddleCenter = 4 }
 
     // An orthographic camera: world and screen points map through its position and size.
     public class Camera : Behaviour
@@ -36,13 +35,10 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get; set; }
         public Color backgroundColor { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000;
         public float aspect { get { return Screen.height == 0 ? 1 : (float)Screen.width / Screen.height; } }
-
-        public static Camera main { get { return GameObject.all.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null); } }
 
         float unitsPerPixel { get { return Screen.height == 0 ? 0 : orthographicSize * 2 / Screen.height; } }
 
@@ -86,7 +82,6 @@ namespace UnityEngine
     {
         float alpha = 1;
         public void SetAlpha(float alpha) { this.alpha = alpha; }
-        public float GetAlpha() { return alpha; }
     }
 
     // A unit shape at its transform: bounds follow position and scale.
@@ -94,7 +89,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public Material sharedMaterial { get; set; } = new Material((Shader)null);
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
 
@@ -108,7 +102,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
 
@@ -140,11 +133,8 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetColor(string name, Color value) { properties[name] = value; }
         public void SetFloat(string name, float value) { properties[name] = value; }
-        public Color GetColor(string name) { object v; return properties.TryGetValue(name, out v) ? (Color)v : Color.white; }
-        public float GetFloat(string name) { object v; return properties.TryGetValue(name, out v) ? (float)v : 0; }
     }
 
     public class Texture : Object
@@ -160,17 +150,12 @@ namespace UnityEngine
     {
         Color32[] pixels;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true, false) { }
-
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
             pixels = new Color32[width * height];
         }
-
-        public TextureFormat format { get; private set; }
 
         // Rows from the bottom up, as in Unity.
         public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
@@ -185,10 +170,6 @@ namespace UnityEngine
 
         public void SetPixels(Color[] colors) { SetPixels32(colors.Select(c => (Color32)c).ToArray()); }
 
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-
-        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-
         // Unity leaves the new pixels undefined; here they are cleared.
         public bool Resize(int width, int height)
         {
@@ -196,12 +177,6 @@ namespace UnityEngine
             this.height = height;
             pixels = new Color32[width * height];
             return true;
-        }
-
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            this.format = format;
-            return Resize(width, height);
         }
 
         public void Apply() { }
@@ -225,14 +200,11 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             if (rect.xMax > texture.width || rect.yMax > texture.height)
                 throw new ArgumentException("Could not create sprite: rect is outside the texture.");
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite();
         }
     }
 
@@ -241,10 +213,7 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
     }
 
-    public class AudioClip : Object
-    {
-        public float length { get; set; }
-    }
+    public class AudioClip : Object { }
 
     public class AudioSource : Behaviour
     {
@@ -274,8 +243,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public string state { get; private set; }
-        public void Play(string stateName) { state = stateName; }
+        public void Play(string stateName) { }
     }
 
     public class ParticleSystem : Component

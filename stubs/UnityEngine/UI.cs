@@ -7,21 +7,12 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     public class UnityEvent
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
-    }
-
-    public class UnityEvent<T0>
-    {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void Invoke(T0 arg) { foreach (UnityAction<T0> call in listeners.ToArray()) call(arg); }
     }
 }
 
@@ -38,7 +29,6 @@ namespace UnityEngine.EventSystems
 
         public bool IsPointerOverGameObject() { return pointerOverGameObject; }
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { currentSelectedGameObject = selected; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
     }
 
     public class BaseEventData
@@ -49,16 +39,12 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 scrollDelta { get; set; }
     }
 
     public interface IEventSystemHandler { }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -73,16 +59,14 @@ namespace UnityEngine.UI
         public virtual Material material { get; set; }
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
         public Sprite overrideSprite { get; set; }
         public float fillAmount { get; set; } = 1;
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public virtual string text { get; set; } = "";
         public int fontSize { get; set; } = 14;
@@ -99,7 +83,6 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor { get; set; }
         public Color disabledColor { get; set; }
     }
 
@@ -116,7 +99,6 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
         public ColorBlock colors { get; set; }
         public SpriteState spriteState { get; set; }
-        public Selectable navigationDown { get; set; }
 
         // The Image on the same object, unless another one is set.
         public Image image
@@ -125,7 +107,8 @@ namespace UnityEngine.UI
             set { targetImage = value; }
         }
 
-        public virtual Selectable FindSelectableOnDown() { return navigationDown; }
+        // No navigation is set up here.
+        public virtual Selectable FindSelectableOnDown() { return null; }
     }
 
     public class Button : Selectable
@@ -148,12 +131,11 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable, IPointerClickHandler
+    public class InputField : Selectable
     {
         public string text { get; set; } = "";
-        public bool isFocused { get; private set; }
-        public void ActivateInputField() { isFocused = true; }
-        public virtual void OnPointerClick(PointerEventData eventData) { ActivateInputField(); }
+        public void ActivateInputField() { }
+        public virtual void OnPointerClick(PointerEventData eventData) { }
     }
 
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler

@@ -14,12 +14,6 @@ namespace UnityEngine
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-        }
 
         public byte[] data
         {
@@ -55,16 +49,6 @@ namespace UnityEngine
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public int bytesDownloaded { get { return (int)received; } }
         public float progress { get { return finished ? 1 : total > 0 ? (float)received / total : 0; } }
-
-        public Texture2D texture
-        {
-            get
-            {
-                Texture2D t = new Texture2D(2, 2);
-                LoadImageIntoTexture(t);
-                return t;
-            }
-        }
 
         async Task fetch(WWWForm form)
         {
