@@ -104,7 +104,7 @@ namespace Server
             byte[] body = null;
             if (file == "map/" + race.trackId + "/data.bytes") body = trackFile;
             else if (file == "map/" + race.trackId + "/2048.jpg") body = trackImage;
-            else if (file.StartsWith("livery/") || file.StartsWith("pic/")) body = picture;
+            else if (file == "livery/defaultt.png" || race.teams.Any(t => file == "livery/" + t.id + "t.png" || file == "pic/" + t.id)) body = picture;
             if (body == null)
             {
                 context.Response.StatusCode = 404;
