@@ -46,8 +46,8 @@ public class NetworkMono : MonoBehaviour
     private readonly object sendLock = new object();
     private TcpClient client;
     private NetworkStream stream;
-    private int connection;
-    private bool dropped;
+    private volatile int connection;
+    private volatile bool dropped;
     private bool waitingForTrack;
     private bool resourcesStarted;
     private float sincePing;
@@ -147,6 +147,11 @@ public class NetworkMono : MonoBehaviour
         Thread reader = new Thread(() => run(id, host, port));
         reader.IsBackground = true;
         reader.Start();
+    }
+
+    void OnDestroy()
+    {
+        close();
     }
 
     private void close()
