@@ -161,21 +161,23 @@ namespace Server
                     client.send(message.ALL_SETTINGS, saved[1], saved[0] == 1, saved[2], saved[3], saved[5] == 1, saved[6], saved[4], saved[7]);
                 }
                 client.send(message.RACE_STATE, 1);
+                client.send(message.WEATHER_MESSAGE, 21f, 90f, 12f, "cloudy", 1, 0.4f, (byte)WeatherType.Overcast);
+                client.send(message.FORECAST, 19f, 80f, 15f, "rain", 2, 0.7f);
+                // The laps so far go out under the same lock as the race's ticks, so that none is
+                // missed between them and the client joining the broadcasts.
                 lock (laps)
                 {
                     foreach (KeyValuePair<int, int> lap in laps) client.send(message.LAP_NUMBER, lap.Key, lap.Value);
                     if (leaderLap > 0) client.send(message.LAP_NUMBER, -1, leaderLap);
-                }
-                client.send(message.WEATHER_MESSAGE, 21f, 90f, 12f, "cloudy", 1, 0.4f, (byte)WeatherType.Overcast);
-                client.send(message.FORECAST, 19f, 80f, 15f, "rain", 2, 0.7f);
-                lock (clients)
-                {
-                    foreach (Client other in clients)
+                    lock (clients)
                     {
-                        TeamEntry t = teamOf(other.userId);
-                        if (t != null) client.send(message.MANAGER_JOIN, t.ownerUserId, t.id, t.managerName);
+                        foreach (Client other in clients)
+                        {
+                            TeamEntry t = teamOf(other.userId);
+                            if (t != null) client.send(message.MANAGER_JOIN, t.ownerUserId, t.id, t.managerName);
+                        }
+                        clients.Add(client);
                     }
-                    clients.Add(client);
                 }
                 if (own != null) broadcast(message.MANAGER_JOIN, own.ownerUserId, own.id, own.managerName);
                 client.send(message.CONNECTION_INFO, 3);
