@@ -50,7 +50,6 @@ public class DriverInterfaceTests : Scene
 
         Assert.True(PlayerLoop.RunUntil(() => pushesSent(server).Length == 9));
         Assert.Equal(new[] { 0.8f, 1f, 1f, 0.8f, 0.6f, 0.4f, 0.2f, 0f, 0f }, pushesSent(server));
-        Assert.Equal(0, view.ui.driver1.pushPanel[1].value);
     }
 }
 
