@@ -26,7 +26,7 @@ namespace UnityEngine
 
     // The request starts when the WWW is made and runs off the main thread; a coroutine can
     // yield it until it is done.
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient();
         volatile bool finished;
@@ -46,7 +46,6 @@ namespace UnityEngine
         public bool isDone { get { return finished; } }
         public string error { get; private set; }
         public byte[] bytes { get { return data ?? new byte[0]; } }
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public int bytesDownloaded { get { return (int)received; } }
         public float progress { get { return finished ? 1 : total > 0 ? (float)received / total : 0; } }
 
@@ -89,7 +88,5 @@ namespace UnityEngine
         public void LoadImageIntoTexture(Texture2D texture) { texture.LoadImage(bytes); }
 
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) { return new AudioClip { name = url }; }
-
-        public void Dispose() { }
     }
 }
