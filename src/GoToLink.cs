@@ -36,6 +36,7 @@ public class GoToLink : MonoBehaviour
         // The username is stored as the profile name.
         GameDirector.gameDirector.profileName = username.text;
         form.AddField("loginRemember", Translations._translate.getTranslation("SETTINGS_ON"));
+        GameDirector.gameDirector.output = string.Empty;
         StartCoroutine("checkForError");
         GameDirector.gameDirector.GetAsync(link, form);
     }

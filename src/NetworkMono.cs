@@ -165,6 +165,7 @@ public class NetworkMono : MonoBehaviour
             }
             client = null;
             stream = null;
+            dropped = false;
         }
     }
 
@@ -341,13 +342,19 @@ public class NetworkMono : MonoBehaviour
                 break;
             }
             case message.WEATHER_MESSAGE:
-                viewer.setCurrentWeatherSummary(m.getFloat(), m.getFloat(), m.getFloat(), m.getString(), m.getInt(), m.getFloat(), (WeatherType)m.getChar());
+            {
+                // The director's inspector override takes the place of the server's weather.
+                GameDirector director = GameDirector.gameDirector;
+                float temperature = m.getFloat();
+                viewer.setCurrentWeatherSummary(director.overrideServerWeather ? director.OverrideTemp : temperature, m.getFloat(), m.getFloat(), m.getString(), m.getInt(), m.getFloat(),
+                    director.overrideServerWeather ? director.OverrideWeatherEnum : (WeatherType)m.getChar());
                 break;
+            }
             case message.FORECAST:
                 viewer.setForecastWeatherSummary(m.getFloat(), m.getFloat(), m.getFloat(), m.getString(), m.getInt(), m.getFloat());
                 break;
             case message.TRACK_WETNESS:
-                viewer.setTrackWetness(m.getFloat());
+                viewer.setTrackWetness(GameDirector.gameDirector.overrideServerWeather ? GameDirector.gameDirector.OverrideWetness : m.getFloat());
                 break;
             case message.CHAT:
                 viewer.addChatMessage(m.getInt(), m.getString());
@@ -386,6 +393,7 @@ public class NetworkMono : MonoBehaviour
                 Car car = track.getCar(driverId);
                 car.getStrategy().setCurrentStintNum(number);
                 viewer.setCurrentStint(driverId, number, car);
+                viewer.updateStrategy(driverId, false, number);
                 break;
             }
             case message.WEATHER_STRATEGY:
@@ -562,7 +570,14 @@ public class NetworkMono : MonoBehaviour
         {
             waitingForTrack = false;
             phase = ConnectionPhase.LOADING;
-            trackObject.setTrack(TrackManager.getTrack(trackId));
+            Track track = TrackManager.getTrack(trackId);
+            // The track stays cached; a new viewer takes its race afresh, a reconnect keeps it.
+            if (trackObject.m_track != track)
+            {
+                track.getCars().Clear();
+                track.getTeams().Clear();
+            }
+            trackObject.setTrack(track);
             trackObject.m_track.create_objects(trackObject.gameObject);
         }
         else if (!waitingForTrack)

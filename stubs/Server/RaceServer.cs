@@ -162,7 +162,7 @@ namespace Server
                 }
                 client.send(message.RACE_STATE, 1);
                 client.send(message.WEATHER_MESSAGE, 21f, 90f, 12f, "cloudy", 1, 0.4f, (byte)WeatherType.Overcast);
-                client.send(message.FORECAST, 19f, 80f, 15f, "rain", 2, 0.7f);
+                client.send(message.TRACK_WETNESS, 0.1f);
                 // The laps so far go out under the same lock as the race's ticks, so that none is
                 // missed between them and the client joining the broadcasts.
                 lock (laps)

@@ -15,6 +15,8 @@ public class NetworkMonoTests : Scene
     {
         Server.RaceServer server = startRace();
         RaceView view = RaceView.joinedTo(server, 1002);
+        view.director.overrideServerWeather = true;
+        view.director.OverrideWetness = 0.3f;
 
         Assert.True(PlayerLoop.RunUntil(() => phases(server, 3) == 1));
         MessageStruct hello = sent(server, message.CONNECTION_INFO).First();
@@ -28,6 +30,7 @@ public class NetworkMonoTests : Scene
         Assert.Equal(21, view.ui.driver1.id);
         Assert.Equal(22, view.ui.driver2.id);
         Assert.True(track.getCar(22).isLocal());
+        Assert.Equal(new[] { 10f, 0.3f }, new[] { view.viewer.weather.getCurrentWeatherSummary().temperatureC, view.viewer.weather.getCurrentWeatherSummary().trackWetness });
 
         Assert.True(PlayerLoop.RunUntil(() => track.getCar(11).getRaceProgress() > 0 && view.ui.ping.text == "A"));
         Assert.Equal("LAP 1/10", view.ui.lap_counter.GetComponent<UnityEngine.UI.Text>().text);
@@ -47,5 +50,25 @@ public class NetworkMonoTests : Scene
         view.network.tryReconnect(1, true);
         Assert.True(PlayerLoop.RunUntil(() => server.connections == 2 && phases(server, 3) == 2));
         Assert.Equal(6, view.viewer.track_object.m_track.getCars().Count);
+    }
+
+    [Fact]
+    public void ASecondViewerTakesItsRaceOnTheCachedTrack()
+    {
+        Server.RaceServer server = startRace();
+        RaceView first = RaceView.joinedTo(server, 1001);
+        Assert.True(PlayerLoop.RunUntil(() => !first.splash.activeSelf));
+        first.ui.restartApp();
+        Assert.True(first.viewerObject == null);
+        // The rest of the first scene goes too, so the second view builds its own.
+        Object.Destroy(first.director.gameObject);
+        Object.Destroy(first.splash);
+        Object.Destroy(GameObject.Find("OBJECT_POOL"));
+
+        RaceView second = new RaceView();
+        second.join(server.port, server.raceId, server.trackId, 1002);
+        Assert.True(PlayerLoop.RunUntil(() => !second.splash.activeSelf));
+        Assert.Equal(6, second.ui.laptime_board.rows.Count);
+        Assert.Equal(21, second.ui.driver1.id);
     }
 }

@@ -45,7 +45,7 @@ public class LoginTests : Scene
     }
 
     [Fact]
-    public void AWrongPasswordStoresNothing()
+    public void AWrongPasswordStoresNothingAndTheRightOneThenLogsIn()
     {
         Server.WebSite site = startSite(startRace());
         GoToLink link = loginScene(site, "bruno", "monza");
@@ -54,6 +54,11 @@ public class LoginTests : Scene
         Assert.True(PlayerLoop.RunUntil(() => link.output.text != ""));
         Assert.Equal("Login failed. Wrong username/password", link.output.text);
         Assert.Null(GameDirector.gameDirector.storedLogins);
+
+        link.password.text = "spa";
+        link.login();
+        Assert.True(PlayerLoop.RunUntil(() => link.output.text == "Added new profile -> Click to join race"));
+        Assert.True(PlayerLoop.RunUntil(() => GameDirector.gameDirector.storedLogins != null));
     }
 }
 
