@@ -25,6 +25,10 @@ namespace Server
             public string name;
             public float lapSeconds;
             public float push = 0.6f;
+            // The planned stints by number, from 1: tyre type and fuel litres. The cars make no
+            // pit stops, so each stays on its first stint.
+            public readonly Dictionary<int, int[]> stints = new Dictionary<int, int[]> { { 1, new[] { 2, 40 } }, { 2, new[] { 3, 50 } } };
+            public int stint = 1;
         }
 
         public readonly int raceId, trackId, totalLaps = 10;
@@ -163,6 +167,13 @@ namespace Server
                 client.send(message.RACE_STATE, 1);
                 client.send(message.WEATHER_MESSAGE, 21f, 90f, 12f, "cloudy", 1, 0.4f, (byte)WeatherType.Overcast);
                 client.send(message.TRACK_WETNESS, 0.1f);
+                foreach (DriverEntry d in drivers)
+                {
+                    lock (d.stints)
+                        foreach (KeyValuePair<int, int[]> planned in d.stints)
+                            client.send(message.STINT_INFO + planned.Key, d.id, planned.Value[0], planned.Value[1], 0);
+                    client.send(message.STINT_NUMBER, d.id, d.stint);
+                }
                 // The laps so far go out under the same lock as the race's ticks, so that none is
                 // missed between them and the client joining the broadcasts.
                 lock (laps)
@@ -242,9 +253,11 @@ namespace Server
                 }
                 case message.STINT_INFO:
                 {
-                    int driverId = m.getInt();
+                    DriverEntry d = driver(m.getInt());
                     int stint = m.getInt();
-                    broadcast(message.STINT_INFO + stint, driverId, m.getInt(), m.getInt(), m.getInt());
+                    int[] planned = { m.getInt(), m.getInt() };
+                    lock (d.stints) d.stints[stint] = planned;
+                    broadcast(message.STINT_INFO + stint, d.id, planned[0], planned[1], m.getInt());
                     break;
                 }
             }
@@ -289,7 +302,9 @@ namespace Server
                         {
                             laps[d.id] = lap;
                             broadcast(message.LAP_NUMBER, d.id, lap);
-                            if (lap > 1) broadcast(message.LAP_TIME, d.id, lap - 1, 0, (double)d.lapSeconds);
+                            // The time is the race time at which the car crossed the line: the
+                            // progress above solved for the lap just done.
+                            if (lap > 1) broadcast(message.LAP_TIME, d.id, lap - 1, 0, (lap - 1 + d.grid * 0.005) * d.lapSeconds);
                         }
                     }
                     if (laps[order[0].id] != leaderLap)

@@ -71,4 +71,21 @@ public class NetworkMonoTests : Scene
         Assert.Equal(6, second.ui.laptime_board.rows.Count);
         Assert.Equal(21, second.ui.driver1.id);
     }
+
+    [Fact]
+    public void RestartingAfterADropShowsTheSplashAndLeavesIt()
+    {
+        Server.RaceServer server = startRace();
+        RaceView view = RaceView.joinedTo(server, 1001);
+        Assert.True(PlayerLoop.RunUntil(() => !view.splash.activeSelf));
+        server.DropClients();
+        Assert.True(PlayerLoop.RunUntil(() => view.viewer.reconnect_panel.activeSelf));
+        System.IO.StringWriter log = captureLog();
+
+        view.ui.restartApp();
+        for (int i = 0; i < 120; i++) PlayerLoop.Frame();
+        Assert.True(view.viewerObject == null);
+        Assert.True(view.splash.activeSelf);
+        Assert.Equal("", log.ToString());
+    }
 }

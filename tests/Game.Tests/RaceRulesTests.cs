@@ -291,6 +291,24 @@ public class LiveRaceRulesTests : Scene
     }
 
     [Fact]
+    public void FollowingAnotherTeamsCarFillsTheInfoBoxFromItsStrategy()
+    {
+        Server.RaceServer server = startRace();
+        RaceView view = RaceView.joinedTo(server, 1003);
+        Assert.True(PlayerLoop.RunUntil(() => !view.splash.activeSelf));
+        System.IO.StringWriter log = captureLog();
+
+        view.viewer.changeInfoBox(view.viewer.track_object.m_track.getCar(21), null);
+        CarPanel panel = view.ui.car_information;
+        Assert.True(PlayerLoop.RunUntil(() => panel.fuelAmount.text != ""));
+        PlayerLoop.Frame();
+        Assert.StartsWith("<color=\"#5f9949\">50</color>", panel.fuelAmount.text);
+        Assert.Contains("<color=#477337FF>0.0", panel.pitStopIn.text);
+        // The own cars' stint cards are engine content, so only the info box is held to a clean log.
+        Assert.DoesNotContain("CarPanel", log.ToString());
+    }
+
+    [Fact]
     public void TwoCarsLeftInOnePlaceAskForARefresh()
     {
         Server.RaceServer server = startRace();

@@ -152,7 +152,13 @@ public class RaceView
         {
             add<Text>(selector.gameObject, "VALUE");
         }
-        ui.car_information = add<CarPanel>(gui, "CAR_INFORMATION");
+        ui.car_information = prefab<CarPanel>(at(gui, "CAR_INFORMATION"));
+        ui.car_information.relay = add<StrategyRelay>(gui, "CAR_INFORMATION/RELAY");
+        ui.car_information.pitNowText.gameObject.AddComponent<Button>();
+        for (int i = 0; i < 6; i++)
+        {
+            add<Button>(ui.car_information.tyreSelectionPanel, "TYRE_" + i);
+        }
         ui.car_information_arrow = at(gui, "CAR_INFORMATION_ARROW");
         ui.view_drivers = new[] { at(gui, "VIEW_DRIVER_1"), at(gui, "VIEW_DRIVER_2") };
         ui.strategy_drivers = new[] { at(gui, "STRATEGY_DRIVER_1"), at(gui, "STRATEGY_DRIVER_2") };

@@ -56,8 +56,22 @@ public abstract class Scene : IDisposable
             return server.received.Select(m => new MessageStruct(m.getBytes())).Where(m => (message)m.getInt() == id).ToList();
     }
 
+    readonly System.IO.TextWriter console = Console.Out;
+
+    /// <summary>
+    /// What the game and the servers write from here on, as its Debug does; the console is given
+    /// back when the test ends.
+    /// </summary>
+    protected System.IO.StringWriter captureLog()
+    {
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        Console.SetOut(System.IO.TextWriter.Synchronized(log));
+        return log;
+    }
+
     public void Dispose()
     {
+        Console.SetOut(console);
         foreach (Server.RaceServer server in servers) server.Stop();
         foreach (Server.WebSite site in sites) site.Stop();
         PlayerLoop.Reset();
