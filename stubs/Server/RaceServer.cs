@@ -28,7 +28,6 @@ namespace Server
             // The planned stints by number, from 1: tyre type and fuel litres. The cars make no
             // pit stops, so each stays on its first stint.
             public readonly Dictionary<int, int[]> stints = new Dictionary<int, int[]> { { 1, new[] { 2, 40 } }, { 2, new[] { 3, 50 } } };
-            public int stint = 1;
         }
 
         public readonly int raceId, trackId, totalLaps = 10;
@@ -166,13 +165,14 @@ namespace Server
                 }
                 client.send(message.RACE_STATE, 1);
                 client.send(message.WEATHER_MESSAGE, 21f, 90f, 12f, "cloudy", 1, 0.4f, (byte)WeatherType.Overcast);
+                client.send(message.FORECAST, 19f, 80f, 15f, "rain", 2, 0.7f);
                 client.send(message.TRACK_WETNESS, 0.1f);
                 foreach (DriverEntry d in drivers)
                 {
                     lock (d.stints)
                         foreach (KeyValuePair<int, int[]> planned in d.stints)
                             client.send(message.STINT_INFO + planned.Key, d.id, planned.Value[0], planned.Value[1], 0);
-                    client.send(message.STINT_NUMBER, d.id, d.stint);
+                    client.send(message.STINT_NUMBER, d.id, 1);
                 }
                 // The laps so far go out under the same lock as the race's ticks, so that none is
                 // missed between them and the client joining the broadcasts.
