@@ -65,7 +65,7 @@ public class Bezier
       sum += (float)p_end.distance(p_start) / length;
       // Stops on the chord that pushes the sum past s, so p_start and p_end bracket the target;
       // with s at or above 1 the loop runs out and the last chord is used.
-      if(sum > s)
+      if(sum > s || i == resolution)
         break;
       p_start = p_end;
     }

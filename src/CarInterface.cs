@@ -427,7 +427,7 @@ public class CarInterface : MonoBehaviour
 
 
                 //Rotate car body based on interpolated rotation
-                car_livery.transform.parent.rotation = Quaternion.Euler(90, 0, -car_class.interpolatedRotation.eulerAngles.y + track.trackRadians);
+                car_livery.transform.parent.rotation = Quaternion.Euler(90, 0, -car_class.interpolatedRotation.eulerAngles.y + Mathf.Rad2Deg * track.trackRadians);
             }
         }
         else
@@ -607,11 +607,11 @@ public class CarInterface : MonoBehaviour
             //Rotate visible car
             if (GameDirector.gameDirector.trackID == 13)
             {
-                car_livery.transform.parent.rotation = Quaternion.Euler(90, 0, -car_class.interpolatedRotation.eulerAngles.y - track.trackRadians);
+                car_livery.transform.parent.rotation = Quaternion.Euler(90, 0, -car_class.interpolatedRotation.eulerAngles.y - Mathf.Rad2Deg * track.trackRadians);
             }
             else
             {
-                car_livery.transform.parent.rotation = Quaternion.Euler(90, 0, -car_class.interpolatedRotation.eulerAngles.y + track.trackRadians);
+                car_livery.transform.parent.rotation = Quaternion.Euler(90, 0, -car_class.interpolatedRotation.eulerAngles.y + Mathf.Rad2Deg * track.trackRadians);
             }
 
 

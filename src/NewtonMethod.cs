@@ -35,8 +35,6 @@ public class NewtonMethod
 
     public static double cubicSolver(double a, double b, double c, double d)
     {
-        // Starts from 0; with c = 0 the first derivative there is zero and the step divides by
-        // zero.
-        return cubicSolver(a, b, c, d, 0);
+        return cubicSolver(a, b, c, d, 1);
     }
 }

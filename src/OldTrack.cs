@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Builds a track view from XML: line points become spline children under TRACK_PATH, then 24 test
@@ -164,13 +165,13 @@ public class OldTrack
         XmlNode trackParameters = data.SelectSingleNode("/track");
 
         // Width and depth come from the line bounds, for example maxx 900 and minx 100 give 800.
-        float trackWidth = float.Parse(lineFormats[0].Attributes["maxx"].Value) - float.Parse(lineFormats[0].Attributes["minx"].Value);
-        float trackDepth = float.Parse(lineFormats[0].Attributes["maxy"].Value) - float.Parse(lineFormats[0].Attributes["miny"].Value);
+        float trackWidth = float.Parse(lineFormats[0].Attributes["maxx"].Value, CultureInfo.InvariantCulture) - float.Parse(lineFormats[0].Attributes["minx"].Value, CultureInfo.InvariantCulture);
+        float trackDepth = float.Parse(lineFormats[0].Attributes["maxy"].Value, CultureInfo.InvariantCulture) - float.Parse(lineFormats[0].Attributes["miny"].Value, CultureInfo.InvariantCulture);
 
-        float x_shift = float.Parse(position.Attributes["x"].Value);
-        float y_shift = float.Parse(position.Attributes["y"].Value);
-        float scale = float.Parse(position.Attributes["scale"].Value);
-        float radians = float.Parse(position.Attributes["radians"].Value);
+        float x_shift = float.Parse(position.Attributes["x"].Value, CultureInfo.InvariantCulture);
+        float y_shift = float.Parse(position.Attributes["y"].Value, CultureInfo.InvariantCulture);
+        float scale = float.Parse(position.Attributes["scale"].Value, CultureInfo.InvariantCulture);
+        float radians = float.Parse(position.Attributes["radians"].Value, CultureInfo.InvariantCulture);
 
 
         // Find GameObject we need
@@ -185,7 +186,7 @@ public class OldTrack
 
         // lengthKm / 100 spread over the fixed unit per point; with lengthKm 4.3, 0.043 /
         // 131.8317.
-        float kmPerPointless = float.Parse(trackParameters.Attributes["lengthKm"].Value) / 100f;
+        float kmPerPointless = float.Parse(trackParameters.Attributes["lengthKm"].Value, CultureInfo.InvariantCulture) / 100f;
         float pointlessTrackLength = kmPerPointless / unit_to_add;
 
         foreach (XmlNode node in linePoints)
@@ -194,17 +195,16 @@ public class OldTrack
             GameObject prt = new GameObject();
             prt.transform.parent = trackPath;
             // XML y maps to world z, laying the track flat on the ground plane.
-            prt.transform.position = new Vector3(float.Parse(node.Attributes["x"].Value), 0, float.Parse(node.Attributes["y"].Value));
+            prt.transform.position = new Vector3(float.Parse(node.Attributes["x"].Value, CultureInfo.InvariantCulture), 0, float.Parse(node.Attributes["y"].Value, CultureInfo.InvariantCulture));
             i++;
 
         }
 
-        float newLengthKm = float.Parse(trackParameters.Attributes["lengthKm"].Value);
+        float newLengthKm = float.Parse(trackParameters.Attributes["lengthKm"].Value, CultureInfo.InvariantCulture);
 
         // Bring pointless track into line with world coordinates.
         trackPath.position = new Vector3(x_shift, 0, y_shift);
-        // Rotating about a zero axis has no defined axis.
-        trackPath.Rotate(Vector3.zero, Mathf.Rad2Deg * radians);
+        trackPath.Rotate(Vector3.up, Mathf.Rad2Deg * radians);
 
         // Add the cars
         Transform cars = track.transform.Find("CARS");

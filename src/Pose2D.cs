@@ -47,9 +47,7 @@ public class Pose2D
 
     public Pose2D getMidPose(Pose2D next)
     {
-        // Midpoint averages angles straight, without the wrap used in getTPose, so angles near
-        // plus and minus pi average to about 0.
-        return new Pose2D(new Point2D.Float((float)(this.position.getX() + next.position.getX()) / 2f, (float)(this.position.getY() + next.position.getY()) / 2f), (this.angle + next.angle) / 2, (this.focalLength + next.focalLength) / 2, (this.s + next.s) / 2);
+        return getTPose(next, 0.5f);
     }
 
     public Pose2D getTPose(Pose2D next, float t)

@@ -341,12 +341,19 @@ public class RacingLine : Spline{
         List<Vector2> uvs = new List<Vector2>();
         IEnumerator<Pose2D> poses = this.poses.GetEnumerator();
         bool firstPoseFound = poses.MoveNext();
+        if (!firstPoseFound){
+            return;
+        }
         Pose2D origPose = poses.Current;
         int vertPoseIndices = 0;
         // Track y maps to negative world z on the ground plane (y = 0). CreateObjects and the knot
-        // markers use the same mapping.
+        // markers use the same mapping. Each pose gives a vertex either side of it, a unit apart
+        // across its heading, as wide as the markers that CreateObjects places.
         Vector3 v = new Vector3((float)origPose.position.getX(), 0,
                                   -(float)origPose.position.getY() );
+        Vector3 side = new Vector3(Mathf.Sin(origPose.angle), 0, Mathf.Cos(origPose.angle)) * 0.5f;
+        vertices.Add(v + side);
+        vertices.Add(v - side);
         normals.Add(Vector3.back);
         normals.Add(Vector3.back);
         uvs.Add(new Vector2(0, 0));
@@ -355,6 +362,9 @@ public class RacingLine : Spline{
             Pose2D pose = poses.Current;
             v = new Vector3((float)pose.position.getX(), 0,
                              -(float)pose.position.getY() );
+            side = new Vector3(Mathf.Sin(pose.angle), 0, Mathf.Cos(pose.angle)) * 0.5f;
+            vertices.Add(v + side);
+            vertices.Add(v - side);
             // Each step after the first emits two triangles forming a quad between the previous
             // vertex pair and the current pair.
             winding.Add(vertPoseIndices + 3);

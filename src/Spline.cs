@@ -253,7 +253,7 @@ public class Spline{
         if (sn < 0){
             sn += 1.0;
         }
-        int index = (int)Mathf.Floor((float)s * this.poses.Count);
+        int index = (int)Mathf.Floor((float)sn * this.poses.Count);
         if (index >= this.poses.Count){
             index = this.poses.Count-1;
         }
@@ -270,7 +270,7 @@ public class Spline{
         if (sn < 0){
             sn += 1.0;
         }
-        float idx = (float)(s * this.poses.Count);
+        float idx = (float)(sn * this.poses.Count);
         int index1 = (int)Mathf.Floor(idx);
         if (index1 > this.poses.Count-1){
             index1 = this.poses.Count-1;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 
 /// <summary>
@@ -100,15 +101,15 @@ public class SplineLoader{
         if (document.AttributeCount == 3){
             if (local == "knot"){
                 numPointsLoaded++;
-                knot = new Point2D.Double(TrackLoader.xConv(double.Parse(document.GetAttribute("x"))), TrackLoader.yConv(double.Parse(document.GetAttribute("y"))));
+                knot = new Point2D.Double(TrackLoader.xConv(double.Parse(document.GetAttribute("x"), CultureInfo.InvariantCulture)), TrackLoader.yConv(double.Parse(document.GetAttribute("y"), CultureInfo.InvariantCulture)));
             }
             if (local == "invec"){
                 numPointsLoaded++;
-                invec = new Point2D.Double(TrackLoader.xConv(double.Parse(document.GetAttribute("x"))), TrackLoader.yConv(double.Parse(document.GetAttribute("y"))));
+                invec = new Point2D.Double(TrackLoader.xConv(double.Parse(document.GetAttribute("x"), CultureInfo.InvariantCulture)), TrackLoader.yConv(double.Parse(document.GetAttribute("y"), CultureInfo.InvariantCulture)));
             }
             if (local == "outvec"){
                 numPointsLoaded++;
-                outvec = new Point2D.Double(TrackLoader.xConv(double.Parse(document.GetAttribute("x"))), TrackLoader.yConv(double.Parse(document.GetAttribute("y"))));
+                outvec = new Point2D.Double(TrackLoader.xConv(double.Parse(document.GetAttribute("x"), CultureInfo.InvariantCulture)), TrackLoader.yConv(double.Parse(document.GetAttribute("y"), CultureInfo.InvariantCulture)));
             }
             // Every third point read adds a knot, so a knot's three point elements must appear
             // together. The order among them does not matter.

@@ -28,6 +28,9 @@ public class Track {
 	public GameObject go_viewer;
 	
 	Transform track_path, pit_path, cars_container;
+	// What the last normalise applied, for unnormalise to take back.
+	private float normalisedScale = 1f;
+	private double normalisedOffX, normalisedOffY;
 	
 	//for game version
 	public string name = string.Empty;
@@ -282,6 +285,9 @@ public class Track {
 		float scale = lengthKm * 1000.0f/length;
 		double offX = -((rl.maxX + rl.minX)/2.0f);
 		double offY = -((rl.maxY + rl.minY)/2.0f);
+		normalisedScale = scale;
+		normalisedOffX = offX;
+		normalisedOffY = offY;
 		
 		IDictionaryEnumerator enumerator = racingLines.GetEnumerator();
 		while(enumerator.MoveNext()){
@@ -318,12 +324,10 @@ public class Track {
 		Debug.LogWarning("UN-Normalising racing lines!");
 		#endif
 		//first set the racing line offset and scale. Others are derived
-
-		RacingLine rl = getRacingLine(0);
-		float length = rl.getLength();
-		float scale = lengthKm/1000f * length;
-		double offX = (rl.maxX - rl.minX ) * 2.0f;
-		double offY = (rl.maxY - rl.minY ) * 2.0f;
+		// (p + offX) * scale with these values is p / normalisedScale - normalisedOffX.
+		float scale = 1f / normalisedScale;
+		double offX = -normalisedOffX * normalisedScale;
+		double offY = -normalisedOffY * normalisedScale;
 		
 		IDictionaryEnumerator enumerator = racingLines.GetEnumerator();
 		while(enumerator.MoveNext()){
@@ -778,41 +782,49 @@ public class Track {
 				sector3Object.eulerAngles = new Vector3 (90, 0, (57.29578f * sector3Angle) + 90);
 				
 				track_objects.localScale = new Vector3 (trackScale, 1, trackScale);
-				track_objects.Rotate (0, 0, trackRadians);
+				track_objects.Rotate (0, 0, Mathf.Rad2Deg * trackRadians);
 			}
 
 			//Now apply transform to the parents of these objects so the relative positions stay the same
 			track_path.position = new Vector3 ((float)trackCoords.getX () - 1024, 0, -(float)(trackCoords.getY ()) + 1024);
 			track_path.localScale = new Vector3 (trackScale, 0, trackScale);
-			track_path.Rotate(0, 0, trackRadians);
+			track_path.rotation = Quaternion.identity;
+			track_path.Rotate(0, 0, Mathf.Rad2Deg * trackRadians);
 			
 			track_objects.position = new Vector3 ((float)trackCoords.getX () - 1024, 0, -(float)(trackCoords.getY ()) + 1024);
 			track_objects.localScale = new Vector3 (trackScale, 0, trackScale);
-			track_objects.Rotate(0, 0, trackRadians);
+			track_objects.rotation = Quaternion.identity;
+			track_objects.Rotate(0, 0, Mathf.Rad2Deg * trackRadians);
 			
 			pit_path.position = new Vector3 ((float)trackCoords.getX () - 1024, 0, -(float)(trackCoords.getY ()) + 1024);
 			pit_path.localScale = new Vector3 (trackScale, 0, trackScale);
-			pit_path.Rotate(0, 0, trackRadians);
+			pit_path.rotation = Quaternion.identity;
+			pit_path.Rotate(0, 0, Mathf.Rad2Deg * trackRadians);
 
 			editor_track_path.position = new Vector3 ((float)trackCoords.getX () - 1024, 0, -(float)(trackCoords.getY ()) + 1024);
 			editor_track_path.localScale = new Vector3 (trackScale, 0, trackScale);
-			editor_track_path.Rotate(0, 0, trackRadians);
+			editor_track_path.rotation = Quaternion.identity;
+			editor_track_path.Rotate(0, 0, Mathf.Rad2Deg * trackRadians);
 			
 			editor_pit_path.position = new Vector3 ((float)trackCoords.getX () - 1024, 0, -(float)(trackCoords.getY ()) + 1024);
 			editor_pit_path.localScale = new Vector3 (trackScale, 0, trackScale);
-			editor_pit_path.Rotate(0, 0, trackRadians);
+			editor_pit_path.rotation = Quaternion.identity;
+			editor_pit_path.Rotate(0, 0, Mathf.Rad2Deg * trackRadians);
 
 			positions.position = new Vector3 ((float)trackCoords.getX () - 1024, 0, -(float)(trackCoords.getY ()) + 1024);
 			positions.localScale = new Vector3 (trackScale, 0, trackScale);
-			positions.Rotate(0, 0, trackRadians);
+			positions.rotation = Quaternion.identity;
+			positions.Rotate(0, 0, Mathf.Rad2Deg * trackRadians);
 			
 			pits.position = new Vector3 ((float)trackCoords.getX () - 1024, 0, -(float)(trackCoords.getY ()) + 1024);
 			pits.localScale = new Vector3 (trackScale, 0, trackScale);
-			pits.Rotate(0, 0, trackRadians);
+			pits.rotation = Quaternion.identity;
+			pits.Rotate(0, 0, Mathf.Rad2Deg * trackRadians);
 			
 			cars_container.position = new Vector3 ((float)trackCoords.getX() - 1024, 0, -(float)(trackCoords.getY()) + 1024);
 			cars_container.localScale = new Vector3 (trackScale, 1, trackScale);
-			cars_container.Rotate(0, trackRadians, 0);
+			cars_container.rotation = Quaternion.identity;
+			cars_container.Rotate(0, Mathf.Rad2Deg * trackRadians, 0);
 
 			RenderActive.Hide(track_path.gameObject);
 			RenderActive.Hide(pit_path.gameObject);
@@ -828,18 +840,18 @@ public class Track {
 		//Now apply transform to the parents of these objects so the relative positions stay the same
 		track_path.position = new Vector3 ((float)trackCoords.getX () - 1024, 0, -(float)(trackCoords.getY ()) + 1024);
 		track_path.localScale = new Vector3 (trackScale, 0, trackScale);
-		track_path.rotation = new Quaternion();
-		track_path.Rotate(0, 0, trackRadians);
+		track_path.rotation = Quaternion.identity;
+		track_path.Rotate(0, 0, Mathf.Rad2Deg * trackRadians);
 		
 		pit_path.position = new Vector3 ((float)trackCoords.getX () - 1024, 0, -(float)(trackCoords.getY ()) + 1024);
 		pit_path.localScale = new Vector3 (trackScale, 0, trackScale);
-		pit_path.rotation = new Quaternion();
-		pit_path.Rotate(0, 0, trackRadians);
+		pit_path.rotation = Quaternion.identity;
+		pit_path.Rotate(0, 0, Mathf.Rad2Deg * trackRadians);
 		
 		cars_container.position = new Vector3 ((float)trackCoords.getX() - 1024, 0, -(float)(trackCoords.getY()) + 1024);
 		cars_container.localScale = new Vector3 (trackScale, 1, trackScale);
-		cars_container.rotation = new Quaternion();
-		cars_container.Rotate(0, trackRadians, 0);
+		cars_container.rotation = Quaternion.identity;
+		cars_container.Rotate(0, Mathf.Rad2Deg * trackRadians, 0);
 		
 		RenderActive.Hide(track_path.gameObject);
 		RenderActive.Hide(pit_path.gameObject);

@@ -45,8 +45,6 @@ public class TrackInput : MonoBehaviour {
 			go.transform.rotation = Quaternion.FromToRotation(Vector3.up ,planes[i].normal);
 			//Size it to whatever scale means that it is big enough to see / site to the camera at the current position
 			go.transform.localScale = Vector3.one * 200f;
-			// Bounds are captured once here; CheckZoomBounds reallocates this array without
-			// refilling it, so its intersection test sees default bounds afterwards.
 			planes_bounds[i] = go.GetComponent<Renderer>().bounds;
 			plane_gos[i] = go;
 		}
@@ -142,6 +140,7 @@ public class TrackInput : MonoBehaviour {
 			go.transform.rotation = Quaternion.FromToRotation(Vector3.up ,planes[i].normal);
 			//Size it to whatever scale means that it is big enough to see / site to the camera at the current position
 			go.transform.localScale = Vector3.one * 200f;
+			planes_bounds[i] = go.GetComponent<Renderer>().bounds;
 		}
 
 		// USE BORDERS BOOLEAN
@@ -183,16 +182,14 @@ public class TrackInput : MonoBehaviour {
 				if(amountScrolled > 0) // -
 				{
 					camera_follow.manualZoom = true;
-					// The check uses 1 times the scroll amount while the step applies 10 times it,
-					// so the level can end up below 100.
-					if (camera_follow.targetZoomLevel - (1f * amountScrolled) >= 100f) {
+					if (camera_follow.targetZoomLevel - (10f * amountScrolled) >= 100f) {
 						CheckZoomBounds(camera_follow.targetZoomLevel -= 10f * amountScrolled);
 					}
 				}
 				if(amountScrolled < 0f) // +
 				{
 					camera_follow.manualZoom = true;
-					if (camera_follow.targetZoomLevel - (1f * amountScrolled) <= camera_follow.maxZoomLevel) {
+					if (camera_follow.targetZoomLevel - (10f * amountScrolled) <= camera_follow.maxZoomLevel) {
 						CheckZoomBounds(camera_follow.targetZoomLevel -= 10f * amountScrolled);
 					}
 				}
@@ -201,6 +198,7 @@ public class TrackInput : MonoBehaviour {
 
 		if (GameDirector.gameDirector.isHandheld) {
 
+						amountZoom = 0f;
 						if (Input.touchCount == 2) {
 
 								// Lower quality settings get a higher minimum zoom: quality 0 or 1
@@ -249,8 +247,6 @@ public class TrackInput : MonoBehaviour {
 								camera_follow.manualZoom = true;
 						}
 
-						// amountZoom is kept between frames, so with fewer than two touches the
-						// last pinch amount is still applied each frame while within limits.
 						if ((camera_follow.targetZoomLevel + amountZoom >= dynamicMinZoomLimit * 100f) && (camera_follow.targetZoomLevel + amountZoom <= camera_follow.maxZoomLevel)) {
 
 								CheckZoomBounds(camera_follow.targetZoomLevel += amountZoom);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Builds a Track from an XML layout. The first line element becomes the main racing line. Later
@@ -90,7 +91,7 @@ public class TrackLoader {
 		} else {
 			if (elementName.Equals ("track")) {
 				trackClass.setName (document.GetAttribute ("name"));
-				trackClass.setLengthKm (float.Parse (document.GetAttribute ("lengthKm")));
+				trackClass.setLengthKm (float.Parse (document.GetAttribute ("lengthKm"), CultureInfo.InvariantCulture));
 				trackClass.setLinesVisible (document.GetAttribute ("drawLines").Equals ("true"));
 			} else if (elementName.Equals ("line")) {
 				loadingSpline = true;
@@ -98,8 +99,8 @@ public class TrackLoader {
 					currentLine = new RacingLine ();
 					mainLine = currentLine;
 				} else {
-					Point2D startPoint = new Point2D.Double (xConv (double.Parse (document.GetAttribute ("startx"))), yConv (double.Parse (document.GetAttribute ("starty"))));
-					Point2D endPoint = new Point2D.Double (xConv (double.Parse (document.GetAttribute ("endx"))), yConv (double.Parse (document.GetAttribute ("endy"))));
+					Point2D startPoint = new Point2D.Double (xConv (double.Parse (document.GetAttribute ("startx"), CultureInfo.InvariantCulture)), yConv (double.Parse (document.GetAttribute ("starty"), CultureInfo.InvariantCulture)));
+					Point2D endPoint = new Point2D.Double (xConv (double.Parse (document.GetAttribute ("endx"), CultureInfo.InvariantCulture)), yConv (double.Parse (document.GetAttribute ("endy"), CultureInfo.InvariantCulture)));
 					Progress lineStart = mainLine.getProgressNearPoint2D (startPoint);
 					Progress lineEnd = mainLine.getProgressNearPoint2D (endPoint);
 					// Only line1 sets the pit lane range used to project pit, limitstart and
@@ -111,7 +112,7 @@ public class TrackLoader {
 					}
 					currentLine = new RacingLine (lineStart, lineEnd);
 				}
-				currentLine.setHull (xConv (float.Parse (document.GetAttribute ("minx"))), xConv (float.Parse (document.GetAttribute ("maxx"))), yConv (float.Parse (document.GetAttribute ("miny"))), yConv (float.Parse (document.GetAttribute ("maxy"))));
+				currentLine.setHull (xConv (float.Parse (document.GetAttribute ("minx"), CultureInfo.InvariantCulture)), xConv (float.Parse (document.GetAttribute ("maxx"), CultureInfo.InvariantCulture)), yConv (float.Parse (document.GetAttribute ("miny"), CultureInfo.InvariantCulture)), yConv (float.Parse (document.GetAttribute ("maxy"), CultureInfo.InvariantCulture)));
 				splineLoaderClass.setSpline (currentLine);
 				splineLoaderClass.startElement (document);
 			} else if (elementName == "point") {
@@ -120,70 +121,70 @@ public class TrackLoader {
 					// The number after the "grid" prefix is the slot id, so "grid12" gives 12.
 					// int.Parse throws on a non-numeric suffix.
 					int gridId = int.Parse (pointName.Substring (4));
-					double x = xConv (double.Parse (document.GetAttribute ("x")));
-					double y = yConv (double.Parse (document.GetAttribute ("y")));
+					double x = xConv (double.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture));
+					double y = yConv (double.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture));
 					trackClass.addGridPosition (gridId, mainLine.getProgressNearPoint2D (new Point2D.Double (x, y)));
 					trackClass.addGridPoint (gridId, new Point2D.Double (x, y));
 				} else if (pointName.StartsWith ("pit")) {
 					int pitId = int.Parse (pointName.Substring (3));
-					double x = xConv (double.Parse (document.GetAttribute ("x")));
-					double y = yConv (double.Parse (document.GetAttribute ("y")));
+					double x = xConv (double.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture));
+					double y = yConv (double.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture));
 					// Projection is limited to the pit lane range so a pit box does not snap onto
 					// a nearby stretch of the main line.
 					trackClass.addPitPosition (pitId, mainLine.getProgressNearPoint2DBetween (new Point2D.Double (x, y), pitLaneStart, pitLaneEnd));
 					trackClass.addPitPoint (pitId, new Point2D.Double (x, y));
 				} else if (pointName.StartsWith ("startline")) {
-					double x = xConv (double.Parse (document.GetAttribute ("x")));
-					double y = yConv (double.Parse (document.GetAttribute ("y")));
+					double x = xConv (double.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture));
+					double y = yConv (double.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture));
 					trackClass.setStartLine (mainLine.getProgressNearPoint2D (new Point2D.Double (x, y)));
 					trackClass.startLinePoint = new Point2D.Double (x, y);
 				} else if (pointName.StartsWith ("finishline")) {
-					double x = xConv (double.Parse (document.GetAttribute ("x")));
-					double y = yConv (double.Parse (document.GetAttribute ("y")));
+					double x = xConv (double.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture));
+					double y = yConv (double.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture));
 					// The finish progress is 1 minus the interpolated parameter, and it is set as
 					// both limits of the main line.
 					Progress p = new Progress (1.0 - mainLine.getInterpolatedSNearPoint2D(new Point2D.Double (x, y)));
 					mainLine.setLimits (p, p);
 					trackClass.finishLinePoint = new Point2D.Double (x, y);
 				} else if (pointName.StartsWith ("limitstart")) {
-					double x = xConv (double.Parse (document.GetAttribute ("x")));
-					double y = yConv (double.Parse (document.GetAttribute ("y")));
+					double x = xConv (double.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture));
+					double y = yConv (double.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture));
 					trackClass.setPitSpeedLimitStart (mainLine.getProgressNearPoint2DBetween (new Point2D.Double (x, y), pitLaneStart, pitLaneEnd));
 					trackClass.pitSpeedLimitStartPoint = new Point2D.Double (x, y);
 				} else if (pointName.StartsWith ("limitend")) {
-					double x = xConv (double.Parse (document.GetAttribute ("x")));
-					double y = yConv (double.Parse (document.GetAttribute ("y")));
+					double x = xConv (double.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture));
+					double y = yConv (double.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture));
 					trackClass.setPitSpeedLimitEnd (mainLine.getProgressNearPoint2DBetween (new Point2D.Double (x, y), pitLaneStart, pitLaneEnd));
 					trackClass.pitSpeedLimitEndPoint = new Point2D.Double (x, y);
 				} else if (pointName.StartsWith ("drsstart")) {
-					double x = xConv (double.Parse (document.GetAttribute ("x")));
-					double y = yConv (double.Parse (document.GetAttribute ("y")));
+					double x = xConv (double.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture));
+					double y = yConv (double.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture));
 					trackClass.setDrsStart (new Point2D.Double (x, y));
 					trackClass.drsStartPoint = new Point2D.Double (x, y);
 				} else if (pointName.StartsWith ("drsend")) {
-					double x = xConv (double.Parse (document.GetAttribute ("x")));
-					double y = yConv (double.Parse (document.GetAttribute ("y")));
+					double x = xConv (double.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture));
+					double y = yConv (double.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture));
 					trackClass.setDrsEnd (new Point2D.Double (x, y));
 					trackClass.drsEndPoint = new Point2D.Double (x, y);
 				} else if (pointName.StartsWith ("s2")) {
-					double x = xConv (double.Parse (document.GetAttribute ("x")));
-					double y = yConv (double.Parse (document.GetAttribute ("y")));
+					double x = xConv (double.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture));
+					double y = yConv (double.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture));
 					trackClass.sector2Point = new Point2D.Double (x, y);
 				} else if (pointName.StartsWith ("s3")) {
-					double x = xConv (double.Parse (document.GetAttribute ("x")));
-					double y = yConv (double.Parse (document.GetAttribute ("y")));
+					double x = xConv (double.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture));
+					double y = yConv (double.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture));
 					trackClass.sector3Point = new Point2D.Double (x, y);
 				}
 			} else if (elementName == "background") {
-				float x = float.Parse (document.GetAttribute ("x"));
-				float y = float.Parse (document.GetAttribute ("y"));
-				float scale = float.Parse (document.GetAttribute ("scale"));
+				float x = float.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture);
+				float y = float.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture);
+				float scale = float.Parse (document.GetAttribute ("scale"), CultureInfo.InvariantCulture);
 				trackClass.setBackgroundPosition (x, y, scale);
 			} else if (elementName == "position") {
-				float x = float.Parse (document.GetAttribute ("x"));
-				float y = float.Parse (document.GetAttribute ("y"));
-				float scale = float.Parse (document.GetAttribute ("scale"));
-				float radians = float.Parse (document.GetAttribute ("radians"));
+				float x = float.Parse (document.GetAttribute ("x"), CultureInfo.InvariantCulture);
+				float y = float.Parse (document.GetAttribute ("y"), CultureInfo.InvariantCulture);
+				float scale = float.Parse (document.GetAttribute ("scale"), CultureInfo.InvariantCulture);
+				float radians = float.Parse (document.GetAttribute ("radians"), CultureInfo.InvariantCulture);
 				trackClass.setPosition (x, y, scale, radians);
 			}
 		}

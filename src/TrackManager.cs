@@ -119,7 +119,7 @@ public class TrackManager : MonoBehaviour {
 
 	private void deleteChildren(Transform go_parent) {
 
-		for(int i = go_parent.childCount - 1; i > 0; i--) {
+		for(int i = go_parent.childCount - 1; i >= 0; i--) {
 
 			Destroy(go_parent.GetChild(i).gameObject);
 

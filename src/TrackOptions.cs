@@ -39,7 +39,7 @@ public static class TrackOptions {
 		                               "tracks/textures/great_britain"));
 
         trackList.Add(new TrackOption("Hungary",
-                                       "tracks/data/hngary",
+                                       "tracks/data/hungary",
                                        "tracks/textures/hungary"));
 
         trackList.Add(new TrackOption("Belgium",

@@ -137,6 +137,7 @@ namespace UnityEngine
         public byte[] bytes { get; }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public TextAsset(byte[] bytes) { this.bytes = bytes; }
+        public override string ToString() { return text; }
     }
 
     // Serves TextAssets from the Resources folder beside the build (path plus .bytes or .txt);
