@@ -270,7 +270,9 @@ public class Benchmark {
 	 * @return the first frame of this benchmark
 	 */
 	public CarStateFrame getFirstFrame() {
-		return frames.First();
+		// A copy: the car adds the laps done to it.
+		CarStateFrame first = frames.First();
+		return new CarStateFrame(first.time, first.raceProgress, first.speed, first.acceleration, first.braking, first.stopped);
 	}
 
 	/**
@@ -550,7 +552,7 @@ public class Benchmark {
 					if (noSource) {
 						// if this is a start then attribute it to the beginning of this track
 						rp = startProgress;
-					} else {
+					} else if (source != this) {
 						return source.getTimeAtRaceProgress(raceProgress);
 					}
 				} else {
@@ -559,7 +561,7 @@ public class Benchmark {
                     if (noDestination) {
 						// if this is an end then attribute it to the ending of this track
 						rp = endProgress;
-					} else {
+					} else if (destination != this) {
 						return destination.getTimeAtRaceProgress(raceProgress);
 					}
 
@@ -660,13 +662,13 @@ public class Benchmark {
 			if (raceProgress < startRaceProgress) {
 				if (noSource) {
 					coercedRaceProgress = startRaceProgress;
-				} else {
+				} else if (source != this) {
 					return source.getTimeAtRaceProgress(raceProgress);
 				}
 			} else if (raceProgress > endRaceProgress) {
 				if (noDestination) {
 					coercedRaceProgress = endRaceProgress;
-				} else {
+				} else if (destination != this) {
 					return destination.getTimeAtRaceProgress(raceProgress);
 				}
 			}
@@ -745,9 +747,9 @@ public class Benchmark {
 		double C = initFrame.raceProgress * trackLengthKm * 1000;
 
 		double D = raceProgress * trackLengthKm * 1000;
-		// Raises the target a metre at a time until it is not behind the start, so the solve
+		// Raises the target a lap at a time until it is not behind the start, so the solve
 		// always looks forward.
-		for (; D < C; D++) {
+		for (; D < C; D += trackLengthKm * 1000) {
 		}
 
 		double xA = 0;
@@ -909,6 +911,8 @@ public class Benchmark {
 		}
 
 		CarStateFrame arrivingFrame = getFrameAtTime(goalTime);
+		// A copy, so that the laps added below do not change a frame that the benchmark holds.
+		arrivingFrame = new CarStateFrame(arrivingFrame.time, arrivingFrame.raceProgress, arrivingFrame.speed, arrivingFrame.acceleration, arrivingFrame.braking, arrivingFrame.stopped);
 
 		// The result may come from a wrapped lap or another benchmark, so whole laps are added
 		// until it is not behind the starting point.
@@ -1056,18 +1060,19 @@ public class Benchmark {
 		sourceId = input.getInt();
 		destinationId = input.getInt();
 		trackLengthKm = input.getFloat();
-		totalTime = input.getFloat();
+		float totalTime = input.getFloat();
 		startRaceProgress = input.getDouble();
 		endRaceProgress = input.getDouble();
 		int framesLength = input.getInt();
 
 		// addFrame re-sorts and resets totalTime from the last frame, so the loaded totalTime is
-		// overwritten when frames exist.
+		// set again after the frames.
 		for (int i = 0; i < framesLength; ++i) {
 			CarStateFrame newFrame = new CarStateFrame();
 			newFrame.loadData(input);
 			this.addFrame(newFrame);
 		}
+		this.totalTime = totalTime;
 
 		// apply changes
 		this.noSource = (noSource == (byte)1);

@@ -605,9 +605,12 @@ public class Car
 
   public float getAccelDecel()
   {
+    // A phase speeds the car up for its first half and slows it back down for the second.
+    if(phasing && runSeconds >= phaseEndSec)
+      phasing = false;
     if(phasing)
     {
-      return phaseAccel;
+      return runSeconds < phaseMidSec ? phaseAccel : -phaseAccel;
     }
     else if(braking)
     {
@@ -779,9 +782,9 @@ public class Car
     Pose2D curPose2 = line.getPoseAtProgress(curInterProg2);
     Point2D pastPosition = pastPose.position.clone();
     Point2D curPos2 = curPose2.position.clone();
-    // Rotation is only updated when both coordinates differ; a zero-length look direction would
+    // Rotation is only updated when the positions differ; a zero-length look direction would
     // give no usable rotation.
-    if(pastPosition.getX() != curPos2.getX() && pastPosition.getY() != curPos2.getY())
+    if(pastPosition.getX() != curPos2.getX() || pastPosition.getY() != curPos2.getY())
     {
       Quaternion rotTmp = Quaternion.LookRotation(new Vector3((float)pastPosition.getX(), 0, -(float)pastPosition.getY()) - new Vector3((float)curPos2.getX(), 0, -(float)curPos2.getY()));
       interpolatedRotation = rotTmp;
@@ -848,7 +851,7 @@ public class Car
     Pose2D curPose = line.getPoseAtProgress(curInterProg);
     Point2D pastPosition = pastPose.position.clone();
     Point2D curPos = curPose.position.clone();
-    if(pastPosition.getX() != curPos.getX() && pastPosition.getY() != curPos.getY())
+    if(pastPosition.getX() != curPos.getX() || pastPosition.getY() != curPos.getY())
     {
       Quaternion rotTmp = Quaternion.LookRotation(new Vector3((float)pastPosition.getX(), 0, -(float)pastPosition.getY()) - new Vector3((float)curPos.getX(), 0, -(float)curPos.getY()));
 
@@ -1005,6 +1008,7 @@ public class Car
     int color = 255;
     if(team != null)
       color = team.getColor();
+    appearance = new CarAppearance(this, new Color32((byte)(color >> 16), (byte)(color >> 8), (byte)color, 255));
     appearanceInitialised = true;
   }
 
@@ -1017,6 +1021,7 @@ public class Car
   {
     acceleration = frame.acceleration;
     speed = frame.speed;
+    raceProgress = frame.raceProgress;
     // The interpolated position is seeded only on the first state so later frames do not make the
     // rendered car jump.
     if(!initPositionSet)

@@ -15,10 +15,15 @@ public class Positions : MonoBehaviour
 
     public void setPosition(int driverId, int position)
     {
-        // Removes the old entry so Add does not throw on a repeated driver; the driver's old
-        // position stays in posToDrv.
+        // Removes the old entries so Add does not throw on a repeated driver; the driver's old
+        // position is freed unless another driver has taken it since.
         if (drvToPos.ContainsKey(driverId))
         {
+            int oldPosition = drvToPos[driverId];
+            if (posToDrv.ContainsKey(oldPosition) && posToDrv[oldPosition] == driverId)
+            {
+                posToDrv.Remove(oldPosition);
+            }
             drvToPos.Remove(driverId);
         }
         drvToPos.Add(driverId, position);
@@ -183,9 +188,9 @@ public class Positions : MonoBehaviour
 
     public int getDriverBehind(int driverId, bool includeRetirees)
     {
-        // The last driver gets their own id; this also holds for an unknown driver, before the
-        // lookup below would throw.
-        if (isLast(driverId, includeRetirees)) return driverId;
+        // The last driver gets their own id; so does an unknown driver, whom the lookup below
+        // would not find.
+        if (!drvToPos.ContainsKey(driverId) || isLast(driverId, includeRetirees)) return driverId;
         int driverPos = drvToPos[driverId];
         driverPos++;
         if (!includeRetirees)
