@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -373,10 +374,9 @@ public class CarInterface : MonoBehaviour
     {
         currentCarIconSelector = SettingsPanel.CARICONSELECTORENUM.CAR_DRIVER_INITIALS;
         string drivername = car_class.getDriver().getName();
-        // Needs a name with at least two space-separated words, each non-empty, or the indexing
-        // throws.
-        car_number.text =
-            drivername.Split(' ')[0].Substring(0, 1) + drivername.Split(' ')[1].Substring(0, 1);
+        // The first letters of the first two words; a single word gives one letter.
+        string[] names = drivername.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        car_number.text = string.Concat(names.Take(2).Select(n => n.Substring(0, 1)));
     }
 
     public void Update()
@@ -401,14 +401,14 @@ public class CarInterface : MonoBehaviour
                     {
                         // The switch only happens as the scale crosses the threshold compared with
                         // the last frame, so nothing changes while zoom stays on one side.
-                        if (scale > 1 * track.trackScale && lastScale <= 1 * track.trackScale)
+                        if (scale > 1 * track.trackScale && (lastScale <= 1 * track.trackScale || prevShowProfilePic))
                         {
                             RenderActive.HideUpdate(profile_pic);
                             RenderActive.ShowUpdate(car_disk);
                             RenderActive.HideUpdate(car_livery);
 
                         }
-                        else if (scale <= 1 * track.trackScale && lastScale > 1 * track.trackScale)
+                        else if (scale <= 1 * track.trackScale && (lastScale > 1 * track.trackScale || prevShowProfilePic))
                         {
                             RenderActive.HideUpdate(car_disk);
                             RenderActive.ShowUpdate(car_livery);

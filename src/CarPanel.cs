@@ -309,10 +309,10 @@ public class CarPanel : MonoBehaviour {
         if (t != null && car_class != null)
         {
             float fuellitres = car_class.getFuelLitres();
-            float fuelperlap = -car_class.fuelPerLap;
+            float fuelperlap = car_class.fuelPerLap >= 0f ? 0.3f : -car_class.fuelPerLap;
             // fuelPerLap is negated because fuel use is held as a negative change per lap. With 50
-            // litres and -2.5 per lap this gives 20 laps. A zero rate falls back to 0.1 so it
-            // never divides by zero.
+            // litres and -2.5 per lap this gives 20 laps. As in estimateLapsLeft, a rate of zero
+            // or more is taken as 0.3 litres per lap.
             float lapsleft = fuellitres / (fuelperlap != 0f ? fuelperlap : 0.1f);
 
             return lapsleft;

@@ -30,8 +30,8 @@ public class ChatInput : MonoBehaviour
 
     private void Update()
     {
-        // Any Enter release sends, even if the input is empty or another field has focus.
-        if (Input.GetKeyUp("enter") || Input.GetKeyUp("return") )
+        // An Enter release sends what was typed, unless the other field has focus.
+        if ((Input.GetKeyUp("enter") || Input.GetKeyUp("return")) && input.text != string.Empty && !otherInput.isFocused)
         {
             submitMessage();
         }

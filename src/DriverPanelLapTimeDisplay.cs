@@ -45,8 +45,12 @@ public class DriverPanelLapTimeDisplay : MonoBehaviour
         else{
             // Runs every frame until a "Viewer" object is found, and looks up the driver id only
             // at that point.
-            viewerManager = GameObject.Find("Viewer").GetComponent<ViewerManager>();
-            GetDriverID();
+            GameObject viewer = GameObject.Find("Viewer");
+            if (viewer)
+            {
+                viewerManager = viewer.GetComponent<ViewerManager>();
+                GetDriverID();
+            }
         }
     }
 
@@ -92,11 +96,13 @@ public class DriverPanelLapTimeDisplay : MonoBehaviour
                     Empty(lapContainer_thirdSlot);
                 }
 
-                if (viewerManager.uiContainer.positions.getPositionOfDriver(driverID) - 1 > 0)
+                // Second and third place fill the slots as above, so these are for a last car
+                // further back.
+                if (viewerManager.uiContainer.positions.getPositionOfDriver(driverID) - 2 > 0)
                 {
                     Copy(lapContainer_secondSlot, viewerManager.uiContainer.positions.getDriverAtPosition(viewerManager.uiContainer.positions.getPositionOfDriver(driverID) - 1));
+                    Copy(lapContainer_thirdSlot, driverID);
                 }
-                Copy(lapContainer_thirdSlot, driverID);
             }
             else
             {
@@ -151,10 +157,8 @@ public class DriverPanelLapTimeDisplay : MonoBehaviour
         s.GetComponent<LapContentContainer>().pos.text = "--";
         s.GetComponent<LapContentContainer>().driverName.text = "--";
 
-        // These clear the container's image references rather than blanking the images, so Copy on
-        // this slot after that will hit null references.
-        s.GetComponent<LapContentContainer>().teamColor = null;
-        s.GetComponent<LapContentContainer>().tyre = null;
+        s.GetComponent<LapContentContainer>().teamColor.color = Color.clear;
+        s.GetComponent<LapContentContainer>().tyre.color = Color.clear;
         s.GetComponent<LapContentContainer>().tyreTxt.text = "--";
 
         s.GetComponent<LapContentContainer>().pits.text = "--";

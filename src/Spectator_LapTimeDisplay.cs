@@ -106,11 +106,12 @@ public class Spectator_LapTimeDisplay : MonoBehaviour
 				Copy(lapContainer_secondSlot, viewerManager.spectatorDriverID, 1);
 				Empty(lapContainer_thirdSlot);
 			}
-			if(viewerManager.uiContainer.positions.getPositionOfDriver( viewerManager.spectatorDriverID ) - 1 > 0)
+			// Second place filled the slots above, so these are for a last car further back.
+			if(viewerManager.uiContainer.positions.getPositionOfDriver( viewerManager.spectatorDriverID ) - 2 > 0)
 			{
 				Copy(lapContainer_secondSlot, viewerManager.uiContainer.positions.getDriverAtPosition( viewerManager.uiContainer.positions.getPositionOfDriver( viewerManager.spectatorDriverID  )-1 ), 1);
+				Copy(lapContainer_thirdSlot,  viewerManager.spectatorDriverID, 2);
 			}
-			Copy(lapContainer_thirdSlot,  viewerManager.spectatorDriverID, 2);
 
 		}
 		else 
@@ -164,8 +165,8 @@ public class Spectator_LapTimeDisplay : MonoBehaviour
 	{
 		s.GetComponent<LapContentContainer>().pos.text = "--";
 		s.GetComponent<LapContentContainer>().driverName.text = "--";
-		s.GetComponent<LapContentContainer>().teamColor = null;
-		s.GetComponent<LapContentContainer>().tyre = null;
+		s.GetComponent<LapContentContainer>().teamColor.color = Color.clear;
+		s.GetComponent<LapContentContainer>().tyre.color = Color.clear;
 		s.GetComponent<LapContentContainer>().tyreTxt.text = "--";
 		s.GetComponent<LapContentContainer>().pits.text = "--";
 		s.GetComponent<LapContentContainer>().lastLap.text = "--";

@@ -400,10 +400,10 @@ public class StrategyInterface: MonoBehaviour
             if (car != null)
             {
                 float fuelAmount = car.getFuelLitres();
-                // fuelPerLap is negated, so consumption is stored as a negative number; zero is
-                // swapped for 0.1 to avoid dividing by zero. Example: 30 litres at -2.5 per lap
-                // gives 12.0 laps.
-                float fuelPerLap = -car.fuelPerLap;
+                // fuelPerLap is negated, so consumption is stored as a negative number; as in
+                // estimateLapsLeft, a zero or positive rate is taken as 0.3 litres per lap. Example:
+                // 30 litres at -2.5 per lap gives 12.0 laps.
+                float fuelPerLap = car.fuelPerLap >= 0 ? 0.3f : -car.fuelPerLap;
                 float fuelPerLapNoCero = fuelPerLap != 0 ? fuelPerLap : 0.1f;
                 float lapsLeft = fuelAmount / fuelPerLapNoCero;
                 return lapsLeft;

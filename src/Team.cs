@@ -135,7 +135,7 @@ public class Team {
     /// image.
     /// </summary>
     public Texture2D getProfileImage() {
-        profileImage.Resize(256, 256);
+        TextureScale.Bilinear(profileImage, 256, 256);
         profileImage2.SetPixels32(profileImage.GetPixels32());
         return profileImage;
     }

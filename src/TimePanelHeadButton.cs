@@ -25,7 +25,7 @@ public class TimePanelHeadButton : MonoBehaviour, IPointerUpHandler
 
     public string nextHeader = string.Empty;
 
-	void OnStart(){
+	void Start(){
         gameObject.AddComponent<BoxCollider2D>();
     }
 

@@ -262,10 +262,8 @@ lap = lapno;
 		public int getDriverId() {
 			return driverId;
 		}
-		/// <summary>
-		/// Moves the transform only. The rowNum field returned by getRow is not updated here.
-		/// </summary>
 		public void setRow(int rowNum) {
+			this.rowNum = rowNum;
 			transform.SetSiblingIndex (rowNum);
 		}
 		public int getRow() {
@@ -316,7 +314,7 @@ lap = lapno;
 		changeStringInTextArray (teamLabel, team);
 		}
 		public string getName() {
-			return name;
+			return driverName;
 		}
 		
 		/// <summary>

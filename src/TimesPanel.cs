@@ -86,9 +86,9 @@ public class TimesPanel : MonoBehaviour
 		//Find the pair hint amongst the pool, if exists
 		//either in the scene or tucked away in the pool
 		Transform hint;
-		// A row already named for this driver under the panel is moved back to the pool first.
+		// A row left named for a driver the panel does not hold is moved back to the pool first.
 		hint = transform.Find("DRIVER_"+id);
-		if (hint != null)
+		if (hint != null && !hasDriver(id))
 		{
 			//Just mark it as free
 			hint.SetParent(timeRowPool, false);

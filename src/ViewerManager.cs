@@ -1097,7 +1097,7 @@ public class ViewerManager : MonoBehaviour {
             // all.
             if (objective == 1 || objective == 21 || objective == 31)
             {
-                objectiveStatement = objectiveStatement + objective.ToString() + "st";
+                objectiveStatement = objectiveStatement + objective.ToString() + (objective == 1 ? "st" : "st or better");
             }
             else if (objective == 2 || objective == 22 || objective == 32)
             {

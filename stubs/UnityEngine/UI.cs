@@ -134,6 +134,7 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public string text { get; set; } = "";
+        public bool isFocused { get; set; }
         public void ActivateInputField() { }
         public virtual void OnPointerClick(PointerEventData eventData) { }
     }

@@ -250,6 +250,117 @@ public class RaceRulesTests : Scene
         Assert.Equal("Finish the race", statement.text);
         Assert.Equal("\uF12A", icon.text);
     }
+
+    // What a tap on a car sets (CarInterface.showInformation).
+    void watch(int driverId)
+    {
+        typeof(ViewerManager).GetField("spectatorDriverID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(view.viewer, driverId);
+    }
+
+    static LapContentContainer slot(GameObject parent, string name)
+    {
+        GameObject go = RaceView.at(parent, name);
+        go.AddComponent<Image>();
+        return RaceView.prefab<LapContentContainer>(go);
+    }
+
+    [Fact]
+    public void TheMiniLapDisplaysShowTheCarsAroundTheFollowedOne()
+    {
+        objective(0);
+        track.addTeam(new Team(2, 0x2244CC, 0, 21, 22, 2, 2, true, true, "Blue Comet", 3, 100));
+        foreach (int id in new[] { 11, 21, 12 })
+        {
+            track.addCar(id, id).setTeamId(id / 10);
+        }
+        view.viewer.addDriverTimePanel(11, "Driver 11", "Team", 1, 11, new Color32(200, 30, 30, 255));
+        view.viewer.addDriverTimePanel(21, "Driver 21", "Team", 2, 21, new Color32(200, 30, 30, 255));
+        view.ui.driver1.id = 11;
+        GameObject panel = new GameObject("MINI_LAPS");
+        DriverPanelLapTimeDisplay driver = panel.AddComponent<DriverPanelLapTimeDisplay>();
+        LapContentContainer[] own = { slot(panel, "OWN_1"), slot(panel, "OWN_2"), slot(panel, "OWN_3") };
+        driver.lapContainer_firstSlot = own[0].gameObject;
+        driver.lapContainer_secondSlot = own[1].gameObject;
+        driver.lapContainer_thirdSlot = own[2].gameObject;
+        Spectator_LapTimeDisplay spectator = panel.AddComponent<Spectator_LapTimeDisplay>();
+        LapContentContainer[] watched = { slot(panel, "WATCHED_1"), slot(panel, "WATCHED_2"), slot(panel, "WATCHED_3") };
+        spectator.lapContainer_firstSlot = watched[0].gameObject;
+        spectator.lapContainer_secondSlot = watched[1].gameObject;
+        spectator.lapContainer_thirdSlot = watched[2].gameObject;
+
+        // Two cars, the own driver leading: the third slots stay empty.
+        place(11, 21);
+        PlayerLoop.Frame();
+        PlayerLoop.Frame();
+        Assert.Equal("--", own[2].pos.text);
+        Assert.Equal("--", watched[2].pos.text);
+
+        // The followed car last in second: the leader above it, once.
+        place(21, 11);
+        PlayerLoop.Frame();
+        watch(11);
+        PlayerLoop.Frame();
+        foreach (LapContentContainer[] slots in new[] { own, watched })
+        {
+            Assert.Equal("Driver 21", slots[0].driverName.text);
+            Assert.Equal("Driver 11", slots[1].driverName.text);
+            Assert.Equal("--", slots[2].pos.text);
+        }
+
+        // A third car fills the emptied slot.
+        view.viewer.addDriverTimePanel(12, "Driver 12", "Team", 3, 12, new Color32(200, 30, 30, 255));
+        place(21, 11, 12);
+        PlayerLoop.Frame();
+        watch(12);
+        PlayerLoop.Frame();
+        foreach (LapContentContainer[] slots in new[] { own, watched })
+        {
+            Assert.Equal("Driver 12", slots[2].driverName.text);
+            Assert.NotEqual("--", slots[2].gap.text);
+        }
+    }
+
+    [Fact]
+    public void ADriverAddedAgainKeepsHisRowAndItsName()
+    {
+        field(0);
+        place(11, 12, 21, 22);
+        view.viewer.addDriverTimePanel(12, "Driver 12", "Team", 2, 12, new Color32(200, 30, 30, 255));
+
+        Transform row = view.ui.laptime_board.transform.Find("DRIVER_12");
+        Assert.NotNull(row);
+        Assert.Equal("Driver 12", row.GetComponent<TimeRow>().getName());
+        Assert.Equal(4, view.ui.laptime_board.transform.childCount);
+    }
+
+    [Fact]
+    public void ACarShowsItsDriversInitialsAndItsTeamsPicture()
+    {
+        field(0);
+        GameObject carObject = new GameObject("DRIVERCAR");
+        carObject.SetActive(false);
+        foreach (string path in new[] { "INFORMATION", "LIVERY/LIVERY_IMAGE", "DRS", "KERS/KERS_AMOUNT", "LIVERY/WEATHER_ACTIVE", "LIVERY/KERS_ACTIVE", "PROFILE_IMAGE", "HALO", "PODIUM_HALO" })
+        {
+            RaceView.at(carObject, path);
+        }
+        RaceView.at(carObject, "CAR_DISK/CAR_NUMBER").AddComponent<Text>();
+        CarInterface car = carObject.AddComponent<CarInterface>();
+        carObject.SetActive(true);
+        car.car_class = track.getCar(11);
+        foreach (string name in new[] { "Ayrton", "Ayrton  Senna" })
+        {
+            car.car_class.getDriver().setName(name);
+            car.displayCarDriverInitials();
+        }
+        Assert.Equal("AS", carObject.transform.Find("CAR_DISK/CAR_NUMBER").GetComponent<Text>().text);
+
+        // The team's picture, loaded at another size, is scaled and not wiped.
+        Team team = track.getTeam(1);
+        team.profileImage = new Texture2D(2, 2, TextureFormat.ARGB32, true, false);
+        team.profileImage.SetPixels32(Enumerable.Repeat(new Color32(200, 0, 0, 255), 4).ToArray());
+        Assert.Equal(200, team.getProfileImage().GetPixels32()[300].r);
+        Assert.Equal(200, team.profileImage2.GetPixels32()[300].r);
+    }
 }
 
 /// <summary>
@@ -304,6 +415,12 @@ public class LiveRaceRulesTests : Scene
         PlayerLoop.Frame();
         Assert.StartsWith("<color=\"#5f9949\">50</color>", panel.fuelAmount.text);
         Assert.Contains("<color=#477337FF>0.0", panel.pitStopIn.text);
+        // Before any fuel is used the rate is not negative, and the count is not either.
+        Car car = view.viewer.track_object.m_track.getCar(21);
+        car.fuelPerLap = 2f;
+        car.setFuelLitres(30);
+        PlayerLoop.Frame();
+        Assert.Contains("<color=#477337FF>100.0", panel.pitStopIn.text);
         // The own cars' stint cards are engine content, so only the info box is held to a clean log.
         Assert.DoesNotContain("CarPanel", log.ToString());
     }
