@@ -226,7 +226,8 @@ public class GameDirector : MonoBehaviour
         webRequest.CookieContainer.SetCookies(address, "uc2=" + u2);
 
         // This runs on a worker thread, so it only writes plain fields and touches no Unity
-        // objects. A web error leaves the ids at -1, and loadRace keeps waiting.
+        // objects. A web error leaves the ids at -1 and its message in output, which ends
+        // loadRace's wait.
         new Thread(delegate ()
         {
             // get response
@@ -237,6 +238,7 @@ public class GameDirector : MonoBehaviour
             }
             catch (WebException e)
             {
+                gameDirector.output = e.Message;
                 return;
             }
 
@@ -324,6 +326,7 @@ public class GameDirector : MonoBehaviour
             }
             catch (WebException e)
             {
+                output = e.Message;
                 return;
             }
 
@@ -434,12 +437,20 @@ public class GameDirector : MonoBehaviour
 
         cookieContainer = gameDirector.storedLogins[index].cookies;
 
+        gameDirector.raceID = -1;
+        gameDirector.trackID = -1;
+        gameDirector.port = -1;
+        gameDirector.output = string.Empty;
         getRaceIDAndBoot();
 
         // Waits on the worker thread in getRaceIDAndBoot to fill these in; when the request fails,
-        // raceID stays at -1 and this never ends.
+        // it leaves its error in output and the race is not started.
         while (gameDirector.raceID == -1 || gameDirector.port == -1 || gameDirector.trackID == -1)
         {
+            if (gameDirector.output != string.Empty)
+            {
+                yield break;
+            }
             yield return null;
         }
 

@@ -43,8 +43,7 @@ public class GoToLink : MonoBehaviour
 
     public IEnumerator checkForError()
     {
-        // It waits for the login thread to set output; this stays empty while no reply has
-        // arrived, and on a web error.
+        // It waits for the login thread to set output: its reply, or the web error.
         while (GameDirector.gameDirector.output == string.Empty)
         {
             yield return null;

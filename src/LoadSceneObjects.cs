@@ -41,6 +41,7 @@ public class LoadSceneObjects : MonoBehaviour {
     public bool loadingResources = false;
     public bool loadingTrackResources = false;
     public bool m_failed = false;
+    private bool fading = false;
 
     /// <summary>
     /// One download job. defaultUrl holds fallback addresses tried in order when the main url
@@ -100,6 +101,7 @@ public class LoadSceneObjects : MonoBehaviour {
         server = gd.cdn_server;
         Debug.Log(viewer);
         viewer_live = viewer;
+        fading = false;
         viewer_live.transform.SetParent(null);
         viewer_live.SendMessage("connectServer");
         if (SettingsPanel.settings != null)
@@ -209,6 +211,7 @@ public class LoadSceneObjects : MonoBehaviour {
         updatePing();
 
         float fullAmount = 0;
+        int jobCount = 0;
         if (loadingTrackResources)
         {
             // Totals are rebuilt from the jobs every frame instead of being added to.
@@ -217,6 +220,7 @@ public class LoadSceneObjects : MonoBehaviour {
             bool done = true;
             foreach (QueuedObject queued in queuedTrackObjects)
             {
+                jobCount++;
                 fullAmount += queued.progress;
                 bytesLoaded += queued.bytesDownloaded;
                 bytesToLoad += queued.size;
@@ -249,6 +253,7 @@ public class LoadSceneObjects : MonoBehaviour {
             bytesLoaded = 0;
             bool done = true;
             foreach (QueuedObject queued in queuedObjects) {
+                jobCount++;
                 fullAmount += queued.progress;
                 bytesLoaded += queued.bytesDownloaded;
                 bytesToLoad += queued.size;
@@ -272,9 +277,9 @@ public class LoadSceneObjects : MonoBehaviour {
             fullAmount = queuedObjects.Count;
         }
 
-        // Eases toward the average job progress. An empty queue divides by zero, and the NaN check
-        // below turns that into 0.
-        float progressAmount = Mathf.Lerp(loading_bar.fillAmount, (fullAmount / queuedObjects.Count), Time.fixedDeltaTime * 10);
+        // Eases toward the average progress of the jobs summed above, or toward full once they are
+        // gone. An empty queue divides by zero, and the NaN check below turns that into 0.
+        float progressAmount = Mathf.Lerp(loading_bar.fillAmount, (fullAmount / (jobCount > 0 ? jobCount : queuedObjects.Count)), Time.deltaTime * 10);
         if (float.IsNaN(progressAmount) || float.IsInfinity(progressAmount))
         {
             progressAmount = 0f;
@@ -287,9 +292,9 @@ public class LoadSceneObjects : MonoBehaviour {
         Vector3 pos2 = Vector3.up * loading_flare.localPosition.y;
         loading_flare.localPosition = pos1 + pos2;
 
-        // Above 99% the fade starts. Update keeps running during the one second wait, so this may
-        // be reached on several frames.
-        if (loading_bar.fillAmount > 0.99f) {
+        // Above 99% the fade starts, once: Update keeps running during its one second wait.
+        if (loading_bar.fillAmount > 0.99f && !fading) {
+            fading = true;
             StartCoroutine("Fade");
         }
 	}
@@ -334,6 +339,7 @@ public class LoadSceneObjects : MonoBehaviour {
         loading_bar.fillAmount = 0f;
         loading_text_amount.text = "0%";
         loading_text.text = Translations._translate.getTranslation("LOADING_TEXT_CONNECTING");
+        fading = false;
     }
     
     /// <summary>
@@ -468,14 +474,19 @@ public class LoadSceneObjects : MonoBehaviour {
     public IEnumerator getRemoteAudio(QueuedObject qObject) {
         WWW weburl = new WWW(qObject.url + "?=" + viewer_live.GetComponent<NetworkMono>().update_timestamp);
         while (!weburl.isDone) {
-            // Audio and byte downloads fill size and bytesDownloaded, not progress, so they add
-            // nothing to the bar's fraction.
-            qObject.size = Mathf.FloorToInt(weburl.bytesDownloaded * weburl.progress);
+            // The total size is estimated from the bytes so far and the fraction they make.
+            qObject.progress = weburl.progress;
+            qObject.size = weburl.progress > 0 ? Mathf.FloorToInt(weburl.bytesDownloaded / weburl.progress) : 0;
             qObject.bytesDownloaded = weburl.bytesDownloaded;
             yield return null;
         }
-        // Audio has no error check or fallback, and the clip is taken as a stream.
-        qObject.audio.clip = weburl.GetAudioClip(false, true, AudioType.MPEG);
+        // Audio has no fallback, and the clip is taken as a stream.
+        qObject.error = weburl.error;
+        qObject.progress = 1;
+        if (qObject.error == null || qObject.error == string.Empty)
+        {
+            qObject.audio.clip = weburl.GetAudioClip(false, true, AudioType.MPEG);
+        }
         qObject.isDownloaded = true;
     }
 
@@ -484,7 +495,7 @@ public class LoadSceneObjects : MonoBehaviour {
         WWW weburl = new WWW(qObject.url + "?=" + viewer_live.GetComponent<NetworkMono>().update_timestamp);
         while (!weburl.isDone)
         {
-            qObject.size = Mathf.FloorToInt(weburl.bytesDownloaded * weburl.progress);
+            qObject.size = weburl.progress > 0 ? Mathf.FloorToInt(weburl.bytesDownloaded / weburl.progress) : 0;
             qObject.bytesDownloaded = weburl.bytesDownloaded;
             yield return null;
         }

@@ -93,7 +93,7 @@ public class Weather
 	public void setForecastWeatherSummary(WeatherSummary summary)
 	{
 		WeatherSummary currentForecast = current;
-		double temp = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0)).TotalMilliseconds/1000000000.0;
+		double temp = UnityEngine.Random.value;
 		
 		if (temp < getForecastProbability())
 		{

@@ -470,6 +470,7 @@ public class obraNo_Site_Loader : MonoBehaviour
 
         AudioSource source = (AudioSource)parms[0];
         float ms = (float)parms[1];
+        float volume = source.volume;
         // The frame count comes from the first frame's deltaTime: 2.0 / 0.02 gives 100 frames,
         // however long later frames take.
         int timesToLoop = (int)(ms/Time.deltaTime);
@@ -482,9 +483,9 @@ public class obraNo_Site_Loader : MonoBehaviour
             index++;
         }
         // Each step keeps (1 - deltaTime) of the volume, so it rarely reaches 0; the source is
-        // stopped and then reset to full volume.
+        // stopped and then set back to its volume before the fade.
         source.Stop();
-        source.volume = 1f;
+        source.volume = volume;
         yield return 1; //wait for a frame
     }
 

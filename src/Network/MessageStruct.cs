@@ -76,7 +76,8 @@ namespace Network {
         }
 
         public void writeChar(char data) {
-            addToArray(BitConverter.GetBytes(data));
+            // One byte, as getChar reads it.
+            addToArray(new byte[] { (byte)data });
         }
 
         public void writeString(string data) {
@@ -142,7 +143,6 @@ namespace Network {
             return nextVal;
         }
         public char getChar() {
-            // Reads one byte, whereas writeChar writes two, so the two do not pair up.
             char nextVal = (Char)_bytes[index];
             index += 1;//1*8bit char
             return nextVal;

@@ -14,6 +14,7 @@ public class MessageStructTests
         m.writeShort(300);
         m.writeByte(9);
         m.writeBool(true);
+        m.writeChar((char)WeatherType.Overcast);
         m.writeString("Monza São Paulo");
 
         MessageStruct r = new MessageStruct(m.getBytes());
@@ -24,6 +25,7 @@ public class MessageStructTests
         Assert.Equal(300, r.getShort());
         Assert.Equal(9, r.getByte());
         Assert.True(r.getBool());
+        Assert.Equal(WeatherType.Overcast, (WeatherType)r.getChar());
         Assert.Equal("Monza São Paulo", r.getString());
         Assert.Equal(0, r.getBytesLeft());
     }

@@ -211,6 +211,9 @@ public class RaceRulesTests : Scene
         Assert.Equal(5, view.viewer.weather.getForecastMinutes());
         view.viewer.weather.setForecastMinutes(-2);
         Assert.Equal(0, view.viewer.weather.getForecastMinutes());
+        // A forecast for now is certain, so it is kept.
+        view.viewer.setForecastWeatherSummary(17f, 80f, 15f, "rain", 2, 0.7f);
+        Assert.Equal(17f, view.viewer.weather.getForecastWeatherSummary().temperatureC);
     }
 
     [Fact]

@@ -60,6 +60,22 @@ public class LoginTests : Scene
         Assert.True(PlayerLoop.RunUntil(() => link.output.text == "Added new profile -> Click to join race"));
         Assert.True(PlayerLoop.RunUntil(() => GameDirector.gameDirector.storedLogins != null));
     }
+
+    [Fact]
+    public void ARaceLookupThatFailsEndsWithItsError()
+    {
+        Server.WebSite site = startSite(startRace());
+        GoToLink link = loginScene(site, "bruno", "spa");
+        link.login();
+        Assert.True(PlayerLoop.RunUntil(() => GameDirector.gameDirector.storedLogins != null));
+        GameDirector director = GameDirector.gameDirector;
+        director.raceID = 3;
+        site.Stop();
+
+        director.StartCoroutine(director.loadRace(0));
+        Assert.True(PlayerLoop.RunUntil(() => director.output != string.Empty && PlayerLoop.idle));
+        Assert.Equal(-1, director.raceID);
+    }
 }
 
 public class TrackDownloadTests : Scene
@@ -71,11 +87,18 @@ public class TrackDownloadTests : Scene
         Server.WebSite site = startSite(race);
         RaceView view = new RaceView();
         view.director.cdn_server = site.content;
+        Image picture = new GameObject("PICTURE").AddComponent<Image>();
+        view.ui.driver1.driverImage = picture;
         view.join(race.port, race.raceId, race.trackId, 1001);
         // The site made its track file in this process; a client starts with no tracks.
         view.viewer.track_object.m_trackManager.resetTracks();
 
-        Assert.True(PlayerLoop.RunUntil(() => view.viewer.track_object.m_track.getCars().Count == 6));
+        System.Collections.Generic.HashSet<Sprite> pictures = new System.Collections.Generic.HashSet<Sprite>();
+        Assert.True(PlayerLoop.RunUntil(() =>
+        {
+            if (picture.sprite != null) pictures.Add(picture.sprite);
+            return view.viewer.track_object.m_track.getCars().Count == 6;
+        }));
         Track track = view.viewer.track_object.m_track;
         Assert.True(track.loaded);
         Assert.Equal(5, track.getId());
@@ -84,8 +107,14 @@ public class TrackDownloadTests : Scene
         Assert.Equal(6, track.getGridPositions().Count);
         Assert.Equal(2, race.connections);
 
-        Assert.True(PlayerLoop.RunUntil(() => !view.splash.activeSelf));
+        Assert.True(PlayerLoop.RunUntil(() =>
+        {
+            if (picture.sprite != null) pictures.Add(picture.sprite);
+            return !view.splash.activeSelf;
+        }));
         Assert.Equal(256, track.getTeam(1).profileImage.width);
+        // The fade ran once, so the driver's picture was set once.
+        Assert.Single(pictures);
     }
 
     [Fact]
