@@ -864,6 +864,8 @@ public class Car
 
     Benchmark bench = track.getTrackBenchmark().getBenchmarkFor(gridPosition, getPitPosition(), racingLineId, raceProgress, !stop);
     CarStateFrame newStateFrame = bench.getRaceProgressStep(raceProgress, 0);
+    // A live car's progress is the server's: the benchmark gives the rest of its state there.
+    newStateFrame.raceProgress = raceProgress;
     setState(newStateFrame);
 
     float throttle = getThrottleAmount();

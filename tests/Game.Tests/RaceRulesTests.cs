@@ -103,6 +103,16 @@ public class RaceRulesTests : Scene
             car.f_interpolate();
         }
         Assert.Equal(10, car.getInterpolatedPosition().getY(), 0);
+
+        // Between messages the car stays in the lap the server sent.
+        car.serverRaceProgress = 2.24;
+        car.setRaceProgress(2.24);
+        for (int i = 0; i < 60; i++)
+        {
+            PlayerLoop.Frame();
+            car.f_interpolate();
+            Assert.InRange(car.getRaceProgress(), 2, 3);
+        }
     }
 
     [Fact]
