@@ -49,8 +49,6 @@ public class Knot
     /// </summary>
     public Network.MessageStruct saveData()
     {
-        // 24 is six floats of four bytes; the value is not used.
-        int size = 24;
         Network.MessageStruct returnOutput = new Network.MessageStruct();
         returnOutput.writeFloat((float)invec.getX());
         returnOutput.writeFloat((float)invec.getY());

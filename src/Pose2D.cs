@@ -84,8 +84,6 @@ public class Pose2D
 
     public Network.MessageStruct saveData()
     {
-        // 20 is five four-byte floats; the value is not used.
-        int size = 20;
         Network.MessageStruct returnOutput = new Network.MessageStruct();
         // Order is x, y, angle, focal length, s; loadData reads the same order.
         returnOutput.writeFloat((float)position.getX());

@@ -156,8 +156,6 @@ public class RacingLine : Spline{
         if (!this.discretised){
             this.discretise(2000);
         }
-        int i = 0;
-        int closestIdx = 0;
         // Sentinel distance. If no pose falls within the limits, the result stays the default
         // Progress at 0.
         double nearest = 9999999;
@@ -166,13 +164,11 @@ public class RacingLine : Spline{
             double val = pose2D.position.distance(point);
             // The pose's s is shifted by startProgress so it compares against the limits in lap
             // progress.
-            Progress breaker = new Progress(pose2D.s + this.startProgress.getValue());
-            if (val < nearest && breaker.isBetween(startLimit, endLimit)){
+            Progress poseProgress = new Progress(pose2D.s + this.startProgress.getValue());
+            if (val < nearest && poseProgress.isBetween(startLimit, endLimit)){
                 nearest = val;
-                closestIdx = i;
-                p = breaker;
+                p = poseProgress;
             }
-            ++i;
         }
         return p;
     }

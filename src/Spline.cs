@@ -108,12 +108,10 @@ public class Spline{
 
         IEnumerator<float> enumerator = this.bezierEnds.GetEnumerator();
         float totalLength = this.getLength();
-        Boolean foundResult = false;
         while (enumerator.MoveNext()){
             float bezierEnd = enumerator.Current;
             float val = bezierEnd/totalLength;
             if (val > sn){
-                foundResult = true;
                 break;
             }
             counter++;
@@ -424,6 +422,5 @@ public class Spline{
     /// Prints the poses in the spline.
     /// </summary>
     public void printPoses(){
-        int counter = 0;
     }
 }

@@ -86,10 +86,6 @@ public class SplineLoader{
     /// </summary>
     /// <param name="document">Document.</param>
     public void startElement(XmlReader document){
-        double xfactor = 0.023;
-        double yfactor = -0.023;
-        double xmean = 185.0;
-        double ymean = 169.0;
         string local = document.LocalName;
         if (local == "line"){
             spline.setName(document.GetAttribute("name"));
@@ -125,6 +121,5 @@ public class SplineLoader{
     /// </summary>
     /// <param name="document">Document.</param>
     public void endElement(XmlReader document){
-        string local = document.LocalName;
     }
 }
