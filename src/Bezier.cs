@@ -45,7 +45,7 @@ public class Bezier
     }
     for(int i = 0; i < (n - m); i++)
       t2 *= (1 - t);
-    return (float)(((double)b / (double)a) * t1 * t2);
+    return (float)((double)b / a * t1 * t2);
   }
 
   /// <summary>
@@ -60,7 +60,7 @@ public class Bezier
 
     for(int i = 1; i <= resolution; i++)
     {
-      float t = (float)i / (float)resolution;
+      float t = (float)i / resolution;
       p_end = getPointByT(t);
       sum += (float)p_end.distance(p_start) / length;
       // Stops on the chord that pushes the sum past s, so p_start and p_end bracket the target;
@@ -109,7 +109,7 @@ public class Bezier
 
     for(int i = 1; i <= resolution; i++)
     {
-      float t = (float)i / (float)resolution;
+      float t = (float)i / resolution;
       Point2D c = getPointByT(t);
       sum += (float)c.distance(p);
       p = c;

@@ -498,8 +498,8 @@ public class Track {
 		id = input.getInt();
 		lengthKm = input.getFloat();
 		
-		startLine = new Progress((double)input.getFloat());
-		finishLine = new Progress((double)input.getFloat());
+		startLine = new Progress(input.getFloat());
+		finishLine = new Progress(input.getFloat());
 		//then set various lines
 		trackCoords.setLocation(input.getFloat(), input.getFloat());
 		trackScale = input.getFloat();
@@ -519,17 +519,17 @@ public class Track {
 		}
 
 		
-		int cartLineCount = input.getInt();
+		int racingLineCount = input.getInt();
 		int gridPositionCount = input.getInt();
 		int pitPositionCount = input.getInt();
 		
-		pitSpeedLimitStart = new Progress((double)input.getFloat());
-		pitSpeedLimitEnd = new Progress((double)input.getFloat());
+		pitSpeedLimitStart = new Progress(input.getFloat());
+		pitSpeedLimitEnd = new Progress(input.getFloat());
 		
-		drsStart = new Progress((double)input.getFloat());
-		drsEnd = new Progress((double)input.getFloat());
+		drsStart = new Progress(input.getFloat());
+		drsEnd = new Progress(input.getFloat());
 		
-		for(int i = 0; i < cartLineCount; i++){
+		for(int i = 0; i < racingLineCount; i++){
 			int priority = input.getInt();
 			RacingLine newRacingLine = new RacingLine();
 			newRacingLine.loadData(input);
@@ -540,13 +540,13 @@ public class Track {
 		
 		for(int i = 0; i < gridPositionCount; i++){
 			int gridPosition = input.getInt();
-			Progress gridProgress = new Progress((double)input.getFloat());
+			Progress gridProgress = new Progress(input.getFloat());
 			addGridPosition(gridPosition, gridProgress);
 		}
 		
 		for(int i = 0; i < pitPositionCount; i++){
 			int pitPosition = input.getInt();
-			Progress pitProgress = new Progress((double)input.getFloat());
+			Progress pitProgress = new Progress(input.getFloat());
 			addPitPosition(pitPosition, pitProgress);
 		}
 
@@ -556,30 +556,28 @@ public class Track {
 	}
 	
 	public float adjustScale(){
-		float scale = getTrackScaleAdjust ();
-		
-		return scale;
+		return getTrackScaleAdjust ();
 	}
 	
 	public float getTrackScaleAdjust(){
 		switch(id){
-			case 1: return (float) 2.44;
-			case 2: return (float) 1.33;
-			case 3: return (float) 1.55;
-			case 4: return (float) 1.29;
-			case 5: return (float) 1.34;
-			case 6: return (float) 1.73;
-			case 7: return (float) 1.82;
-			case 8: return (float) 1.72;
-			case 9: return (float) 1.98;
-			case 10: return (float) 1.17;
-			case 11: return (float) 1.81;
-			case 12: return (float) 1.96;
-			case 13: return (float) 2.72;
-			case 14: return (float) 1.40;
-			case 15: return (float) 2.26;
-			case 16: return (float) 1.22;
-			case 17: return (float) 1.66;
+			case 1: return 2.44f;
+			case 2: return 1.33f;
+			case 3: return 1.55f;
+			case 4: return 1.29f;
+			case 5: return 1.34f;
+			case 6: return 1.73f;
+			case 7: return 1.82f;
+			case 8: return 1.72f;
+			case 9: return 1.98f;
+			case 10: return 1.17f;
+			case 11: return 1.81f;
+			case 12: return 1.96f;
+			case 13: return 2.72f;
+			case 14: return 1.40f;
+			case 15: return 2.26f;
+			case 16: return 1.22f;
+			case 17: return 1.66f;
 			default: return 1;
 		}
 	}
@@ -730,56 +728,56 @@ public class Track {
 				drs_start_node = drsStartObject.gameObject;
 				Vector3 drsStartPosition = new Vector3 ((float)drsStartPoint.getX (), 0, (float)(-drsStartPoint.getY ()));
 				drsStartObject.position = drsStartPosition;
-				drsStartObject.eulerAngles = new Vector3 (90, 0, (57.29578f * drsStartAngle) + 90);
+				drsStartObject.eulerAngles = new Vector3 (90, 0, (Mathf.Rad2Deg * drsStartAngle) + 90);
 				
 				float drsEndAngle = getRacingLine (0).getPoseAtProgress (drsEnd).angle;
 				Transform drsEndObject = track_objects.Find ("DRS_END");
 				drs_finish_node = drsEndObject.gameObject;
 				Vector3 drsEndPosition = new Vector3 ((float)drsEndPoint.getX (), 0, (float)(-drsEndPoint.getY ()));
 				drsEndObject.position = drsEndPosition;
-				drsEndObject.eulerAngles = new Vector3 (90, 0, (57.29578f * drsEndAngle) + 90);
+				drsEndObject.eulerAngles = new Vector3 (90, 0, (Mathf.Rad2Deg * drsEndAngle) + 90);
 				
 				float startLineAngle = getRacingLine (0).getPoseAtProgress (startLine).angle;
 				Transform startLineObject = track_objects.Find ("START");
 				start_node = startLineObject.gameObject;
 				Vector3 startLinePosition = new Vector3 ((float)startLinePoint.getX (), 0, (float)(-startLinePoint.getY ()));
 				startLineObject.position = startLinePosition;
-				startLineObject.eulerAngles = new Vector3 (90, 0, (57.29578f * startLineAngle) + 90);
+				startLineObject.eulerAngles = new Vector3 (90, 0, (Mathf.Rad2Deg * startLineAngle) + 90);
 				
 				float finishLineAngle = getRacingLine (0).getPoseAtProgress (finishLine).angle;
 				Transform finishLineObject = track_objects.Find ("FINISH");
 				finish_node = finishLineObject.gameObject;
 				Vector3 finishLinePosition = new Vector3 ((float)finishLinePoint.getX (), 0, (float)(-finishLinePoint.getY ()));
 				finishLineObject.position = finishLinePosition;
-				finishLineObject.eulerAngles = new Vector3 (90, 0, (57.29578f * finishLineAngle) + 90);
+				finishLineObject.eulerAngles = new Vector3 (90, 0, (Mathf.Rad2Deg * finishLineAngle) + 90);
 				
 				float pitLimitStartAngle = getRacingLine (0).getPoseAtProgress (pitSpeedLimitStart).angle;
 				Transform pitLimitStartObject = track_objects.Find ("PIT_LIMIT_START");
 				pit_limit_start_node = pitLimitStartObject.gameObject;
 				Vector3 pitLimitStartPosition = new Vector3 ((float)pitSpeedLimitStartPoint.getX (), 0, (float)(-pitSpeedLimitStartPoint.getY ()));
 				pitLimitStartObject.position = pitLimitStartPosition;
-				pitLimitStartObject.eulerAngles = new Vector3 (90, 0, (57.29578f * pitLimitStartAngle) + 90);
+				pitLimitStartObject.eulerAngles = new Vector3 (90, 0, (Mathf.Rad2Deg * pitLimitStartAngle) + 90);
 				
 				float pitLimitFinishAngle = getRacingLine (0).getPoseAtProgress (pitSpeedLimitEnd).angle;
 				Transform pitLimitFinishObject = track_objects.Find ("PIT_LIMIT_FINISH");
 				pit_limit_end_node = pitLimitFinishObject.gameObject;
 				Vector3 pitLimitFinishPosition = new Vector3 ((float)pitSpeedLimitEndPoint.getX (), 0, (float)(-pitSpeedLimitEndPoint.getY ()));
 				pitLimitFinishObject.position = pitLimitFinishPosition;
-				pitLimitFinishObject.eulerAngles = new Vector3 (90, 0, (57.29578f * pitLimitFinishAngle) + 90);
+				pitLimitFinishObject.eulerAngles = new Vector3 (90, 0, (Mathf.Rad2Deg * pitLimitFinishAngle) + 90);
 				
 				float sector2Angle = getRacingLine (0).getPoseAtProgress (sector2).angle;
 				Transform sector2Object = track_objects.Find ("SECTOR2");
 				s2_node = sector2Object.gameObject;
 				Vector3 sector2Position = new Vector3 ((float)sector2Point.getX (), 0, (float)(-sector2Point.getY ()));
 				sector2Object.position = sector2Position;
-				sector2Object.eulerAngles = new Vector3 (90, 0, (57.29578f * sector2Angle) + 90);
+				sector2Object.eulerAngles = new Vector3 (90, 0, (Mathf.Rad2Deg * sector2Angle) + 90);
 				
 				float sector3Angle = getRacingLine (0).getPoseAtProgress (sector3).angle;
 				Transform sector3Object = track_objects.Find ("SECTOR3");
 				s3_node = sector3Object.gameObject;
 				Vector3 sector3Position = new Vector3 ((float)sector3Point.getX (), 0, (float)(-sector3Point.getY ()));
 				sector3Object.position = sector3Position;
-				sector3Object.eulerAngles = new Vector3 (90, 0, (57.29578f * sector3Angle) + 90);
+				sector3Object.eulerAngles = new Vector3 (90, 0, (Mathf.Rad2Deg * sector3Angle) + 90);
 				
 				track_objects.localScale = new Vector3 (trackScale, 1, trackScale);
 				track_objects.Rotate (0, 0, Mathf.Rad2Deg * trackRadians);
