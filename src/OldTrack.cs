@@ -192,10 +192,10 @@ public class OldTrack
         foreach (XmlNode node in linePoints)
         {
 
-            GameObject prt = new GameObject();
-            prt.transform.parent = trackPath;
+            GameObject point = new GameObject();
+            point.transform.parent = trackPath;
             // XML y maps to world z, laying the track flat on the ground plane.
-            prt.transform.position = new Vector3(float.Parse(node.Attributes["x"].Value, CultureInfo.InvariantCulture), 0, float.Parse(node.Attributes["y"].Value, CultureInfo.InvariantCulture));
+            point.transform.position = new Vector3(float.Parse(node.Attributes["x"].Value, CultureInfo.InvariantCulture), 0, float.Parse(node.Attributes["y"].Value, CultureInfo.InvariantCulture));
             i++;
 
         }
@@ -212,24 +212,24 @@ public class OldTrack
         // Always 24 cars, whatever the track data holds.
         for (int j = 0; j < 24; j++)
         {
-            GameObject serializedCar = GameObject.CreatePrimitive(PrimitiveType.Sphere);
-            serializedCar.transform.parent = cars; // This seems to set the hierarchy of objects.
+            GameObject carSphere = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+            carSphere.transform.parent = cars; // This seems to set the hierarchy of objects.
 
-            serializedCar.AddComponent<SplineController>();
-            SplineController splineController = serializedCar.GetComponent<SplineController>();
+            carSphere.AddComponent<SplineController>();
+            SplineController splineController = carSphere.GetComponent<SplineController>();
             // The spline points are the children of TRACK_PATH, so they must exist before this.
             splineController.SplineRoot = trackPath.gameObject; // Splinecontroller requires a gameobject that contains spline points in it's children
             // Random lap time per car between 50 and 100, so cars spread out.
             splineController.Duration = UnityEngine.Random.Range(50.0f, 100.0f); // How long will this car take to complete the track?
 
-            serializedCar.transform.localScale = new Vector3(0.25f, 0.25f, 0.25f);
+            carSphere.transform.localScale = new Vector3(0.25f, 0.25f, 0.25f);
 
             // The camera follows the first car created.
             if (j == 0)
             {
                 // Follow the first car seems to work.
                 Transform camera = go_viewer.transform.Find("Camera");
-                camera.GetComponent<FollowCar>().m_car_to_follow = serializedCar.transform;
+                camera.GetComponent<FollowCar>().m_car_to_follow = carSphere.transform;
             }
         }
     }

@@ -205,9 +205,9 @@ public class TrackManager : MonoBehaviour {
 
 		loadTrackFromLocalBuffer(localTrackFile.bytes);
 
-		TrackObject toScript1 = GetComponent<TrackObject> ();
+		TrackObject trackObject = GetComponent<TrackObject> ();
 
-		toScript1.setTrack (TrackManager.getTrack(trackId));
+		trackObject.setTrack (TrackManager.getTrack(trackId));
 	}
 
 
@@ -235,8 +235,8 @@ public class TrackManager : MonoBehaviour {
 			track_data = splash.GetComponent<LoadSceneObjects>().track_data;
 			if(track_data.Length > 10) {
 				this.loadTrackFromBuffer(track_data);
-				TrackObject toScript1 = editor_track.GetComponent<TrackObject> ();
-				toScript1.setTrack (TrackManager.getTrack(trackId));
+				TrackObject trackObject = editor_track.GetComponent<TrackObject> ();
+				trackObject.setTrack (TrackManager.getTrack(trackId));
 				track_camera.GetComponent<FollowCar>().updateMaxZoomLevel();
 			}
 			

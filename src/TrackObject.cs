@@ -52,9 +52,9 @@ public class TrackObject : MonoBehaviour {
 			
 			// A team counts as local only when a local manager with a team exists and the ids
 			// match; null managers or teams make every team non-local.
-			bool isLocalUnderTest = m_LocalManager != null && m_LocalManager.getTeam() != null && team.getId() == m_LocalManager.getTeam().getId();
+			bool isLocalTeam = m_LocalManager != null && m_LocalManager.getTeam() != null && team.getId() == m_LocalManager.getTeam().getId();
 			
-			if (isLocalUnderTest)
+			if (isLocalTeam)
 			{
 				m_Viewer.weather.setForecastMinutes(team.getWeatherForecastMinutes());
 			}
@@ -68,7 +68,7 @@ public class TrackObject : MonoBehaviour {
 				driver.getDriver().setCar(driver);
 				driver.getDriver().setName(driver.getName());
 				
-				if (isLocalUnderTest)
+				if (isLocalTeam)
 				{
 					localPlayerFound = true;
 					
@@ -86,7 +86,7 @@ public class TrackObject : MonoBehaviour {
 				driver.getDriver().setCar(driver);
 				driver.getDriver().setName(driver.getName());
 				
-				if (isLocalUnderTest)
+				if (isLocalTeam)
 				{
 					localPlayerFound = true;
 					
