@@ -992,9 +992,6 @@ public class Benchmark {
 	//================ IO functions =======================
 
 	public Network.MessageStruct saveData() {
-		// Counts the fixed header plus the frame count only; frame bytes are appended after it.
-		int messageSize = 5 + (3 * 4) + (2 * 4) + (2 * 8) + 4; //(5 bools @ 1 byte each) + (3 ints @ 4 bytes) + (2 floats @ 4 bytes) + (2 doubles @ 8 bytes) + frame array length
-
 		Network.MessageStruct data = new Network.MessageStruct();
 
 		// change booleans into bytes
@@ -1075,11 +1072,11 @@ public class Benchmark {
 		this.totalTime = totalTime;
 
 		// apply changes
-		this.noSource = (noSource == (byte)1);
-		this.noDestination = (noDestination == (byte)1);
-		this.stoppedEnd = (stoppedEnd == (byte)1);
-		this.closed = (closed == (byte)1);
-		this.repeats = (repeats == (byte)1);
+		this.noSource = (noSource == 1);
+		this.noDestination = (noDestination == 1);
+		this.stoppedEnd = (stoppedEnd == 1);
+		this.closed = (closed == 1);
+		this.repeats = (repeats == 1);
 		this.startProgress = new Progress(startRaceProgress);
 		this.endProgress = new Progress(endRaceProgress);
 	}

@@ -81,7 +81,6 @@ public class BenchmarkManager {
         // Throws if the track has not been built; callers should go through getTrackBenchmark
         // first.
         TrackBenchmark trackBenchmark = trackBenchmarks[trackId];
-        Progress calcProgress = new Progress(raceProgress);
 
         if (racingLine == racingLineExtra) {
             if (pitDone) {
@@ -119,7 +118,6 @@ public class BenchmarkManager {
      * @return Benchmark a newly generated benchmark based upon the given params
      */
     private static Benchmark makeBenchmark(Track track, Car car, int racingLineId, int gridOrPitPosition, double startRaceProgress, double endRaceProgress, float initSpeed, bool stopAtEnd, float trackLengthKm, bool repeats) {
-        float maxAccel = 28;
         car.setRacingLine(racingLineId);
 
         if (racingLineId == racingLineExtra) {

@@ -786,8 +786,7 @@ public class Car
     // give no usable rotation.
     if(pastPosition.getX() != curPos2.getX() || pastPosition.getY() != curPos2.getY())
     {
-      Quaternion rotTmp = Quaternion.LookRotation(new Vector3((float)pastPosition.getX(), 0, -(float)pastPosition.getY()) - new Vector3((float)curPos2.getX(), 0, -(float)curPos2.getY()));
-      interpolatedRotation = rotTmp;
+      interpolatedRotation = Quaternion.LookRotation(new Vector3((float)pastPosition.getX(), 0, -(float)pastPosition.getY()) - new Vector3((float)curPos2.getX(), 0, -(float)curPos2.getY()));
     }
     interpolatedPosition.setLocation(pastPosition);
 
@@ -853,9 +852,7 @@ public class Car
     Point2D curPos = curPose.position.clone();
     if(pastPosition.getX() != curPos.getX() || pastPosition.getY() != curPos.getY())
     {
-      Quaternion rotTmp = Quaternion.LookRotation(new Vector3((float)pastPosition.getX(), 0, -(float)pastPosition.getY()) - new Vector3((float)curPos.getX(), 0, -(float)curPos.getY()));
-
-      interpolatedRotation = rotTmp;
+      interpolatedRotation = Quaternion.LookRotation(new Vector3((float)pastPosition.getX(), 0, -(float)pastPosition.getY()) - new Vector3((float)curPos.getX(), 0, -(float)curPos.getY()));
     }
     interpolatedPosition.setLocation(pastPosition);
     l_interRaceProgress = interRaceProgress;

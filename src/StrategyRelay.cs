@@ -127,8 +127,6 @@ public class StrategyRelay : MonoBehaviour
 				Car c = t.getCar(carId);
 				if (c != null)
 				{
-					Strategy.Stint stint = c.getStrategy().getStint(stint_id);
-
 					//Get the latest client state of the fuel amount
 					if (!m_driver2)
 					{
@@ -246,8 +244,6 @@ public class StrategyRelay : MonoBehaviour
                 Car c = t.getCar(carId);
                 if (c != null)
                 {
-                    Strategy.Stint stint = c.getStrategy().getStint(stint_id);
-
                     //Get the latest client state of the fuel amount
                     if (!m_driver2)
                     {

@@ -86,8 +86,7 @@ public class Weather
 	/// </summary>
 	public double getForecastProbability()
 	{
-		double prob = 1.0 - 0.1*forecastMinutes;
-		return prob;
+		return 1.0 - 0.1*forecastMinutes;
 	}
 
 	public void setForecastWeatherSummary(WeatherSummary summary)
