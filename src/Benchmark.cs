@@ -641,11 +641,11 @@ public class Benchmark {
 			// whatever you do with these formulae don't touch them because I've done the calculus by hand so there is a possibility that you will break it
 			double A = (1.0 / 6.0) * rateChange;
 			double B = (1f / 2f) * an;
-			double Csg = un;
+			double C = un;
 			// Solves A t³ + B t² + u t + (d0 - target) = 0 for t seconds after the lower frame,
 			// starting Newton's method at the middle of the bracket.
-			double Dsg = dn - coercedRaceProgress * trackLengthKm * 1000;
-			double r1 = NewtonMethod.cubicSolver(A, B, Csg, Dsg, (tm + tn) / 2.0 - tn);
+			double D = dn - coercedRaceProgress * trackLengthKm * 1000;
+			double r1 = NewtonMethod.cubicSolver(A, B, C, D, (tm + tn) / 2.0 - tn);
 			//will give two roots with imaginary numbers that we can discard
 
 			if (r1 < 0) {
@@ -718,9 +718,9 @@ public class Benchmark {
 			// whatever you do with these formulae don't touch them because I've done the calculus by hand so there is a possibility that you will break it
 			double A = (1.0 / 6.0) * rateChange;
 			double B = (1f / 2f) * an;
-			double Csg = un;
-			double Dsg = dn - coercedRaceProgress * trackLengthKm * 1000;
-			double r1 = NewtonMethod.cubicSolver(A, B, Csg, Dsg, (tm + tn) / 2.0 - tn);
+			double C = un;
+			double D = dn - coercedRaceProgress * trackLengthKm * 1000;
+			double r1 = NewtonMethod.cubicSolver(A, B, C, D, (tm + tn) / 2.0 - tn);
 			//will give two roots with imaginary numbers that we can discard
 
 			if (r1 < 0) {

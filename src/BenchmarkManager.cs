@@ -198,14 +198,14 @@ public class BenchmarkManager {
 
         //get the time it would take to get to the end from the last frame
         CarStateFrame lastFrame = newBenchmark.getLastFrame();
-        float r1fromLast = lastFrame.time;
+        float lastFrameTime = lastFrame.time;
         float timeToEnd = newBenchmark.getTimeToReachRaceProgress(lastFrame, endRaceProgress);
 
         // totalTime is the last recorded time plus the solved time to reach the end.
-        float rTimer = r1fromLast + timeToEnd;
+        float totalTime = lastFrameTime + timeToEnd;
 
         //override the time to be the end of the track
-        newBenchmark.setTotalTime(rTimer);
+        newBenchmark.setTotalTime(totalTime);
 
         //add the frame after the end of the horizon
         CarStateFrame veryLastFrame = newBenchmark.getVeryLastFrame();
@@ -310,10 +310,10 @@ public class BenchmarkManager {
 		while (ppWalker.MoveNext()) {
 			DictionaryEntry p = ppWalker.Entry;
 			int pitPosition = (int)p.Key;
-			Progress temp = (Progress)p.Value;
+			Progress pitProgress = (Progress)p.Value;
 
 			// of the entry, we only want the end
-			double pitToProgress = temp.getValue();
+			double pitToProgress = pitProgress.getValue();
 			// A pit box before the pit entry on the lap is reached on the next lap.
 			if (pitToProgress < pitStart) {
 				pitToProgress++;
@@ -333,10 +333,10 @@ public class BenchmarkManager {
 		while (ppWalker.MoveNext()) {
 			DictionaryEntry p = ppWalker.Entry;
 			int pitPosition = (int)p.Key;
-			Progress temp = (Progress)p.Value;
+			Progress pitProgress = (Progress)p.Value;
 
 			// of the entry, we only want the end
-			double pitFromProgress = temp.getValue();
+			double pitFromProgress = pitProgress.getValue();
 			// The pit exit is moved a lap forward when it lies before the box, so the run goes
 			// forward.
 			double pitToProgress = finishPitRace < pitFromProgress ? finishPitRace + 1 : finishPitRace;

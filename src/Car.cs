@@ -757,7 +757,7 @@ public class Car
 
   public void interpolate_func()
   {
-    Progress curInterProg2 = new Progress(raceProgress % 1d);
+    Progress curInterProg = new Progress(raceProgress % 1d);
     // A point a hair ahead of the current one is sampled so the heading can be taken from the
     // short chord between them.
     Progress pastInterProg = new Progress(raceProgress % 1d + 0.0001d);
@@ -766,27 +766,27 @@ public class Car
     {
       Progress pitStart = track.getRacingLine(PIT_LINE).getStartProgress();
       Progress pitEnd = track.getRacingLine(PIT_LINE).getEndProgress();
-      if(!curInterProg2.isBetween(pitStart, pitEnd, true))
+      if(!curInterProg.isBetween(pitStart, pitEnd, true))
         line = track.getRacingLine(MAIN_LINE);
     }
     else if(strategy.isInPits())
     {
       Progress pitStart = track.getRacingLine(PIT_LINE).getStartProgress();
       Progress pitEnd = track.getRacingLine(PIT_LINE).getEndProgress();
-      if(curInterProg2.isBetween(pitStart, pitEnd, true))
+      if(curInterProg.isBetween(pitStart, pitEnd, true))
         line = track.getRacingLine(PIT_LINE);
 
     }
 
     Pose2D pastPose = line.getPoseAtProgress(pastInterProg);
-    Pose2D curPose2 = line.getPoseAtProgress(curInterProg2);
+    Pose2D curPose = line.getPoseAtProgress(curInterProg);
     Point2D pastPosition = pastPose.position.clone();
-    Point2D curPos2 = curPose2.position.clone();
+    Point2D curPos = curPose.position.clone();
     // Rotation is only updated when the positions differ; a zero-length look direction would
     // give no usable rotation.
-    if(pastPosition.getX() != curPos2.getX() || pastPosition.getY() != curPos2.getY())
+    if(pastPosition.getX() != curPos.getX() || pastPosition.getY() != curPos.getY())
     {
-      interpolatedRotation = Quaternion.LookRotation(new Vector3((float)pastPosition.getX(), 0, -(float)pastPosition.getY()) - new Vector3((float)curPos2.getX(), 0, -(float)curPos2.getY()));
+      interpolatedRotation = Quaternion.LookRotation(new Vector3((float)pastPosition.getX(), 0, -(float)pastPosition.getY()) - new Vector3((float)curPos.getX(), 0, -(float)curPos.getY()));
     }
     interpolatedPosition.setLocation(pastPosition);
 

@@ -11,8 +11,8 @@ public class CarAppearance
 
     private double angle;
 
-    private KersIndicator kIndicate = new KersIndicator();
-    private DrsIndicator dIndicate = new DrsIndicator();
+    private KersIndicator kersIndicator = new KersIndicator();
+    private DrsIndicator drsIndicator = new DrsIndicator();
     private Point2D kIndOffset = new Point2D.Float(-1f, -13f);
     private Point2D circleCentre = new Point2D.Float();
 
@@ -33,22 +33,22 @@ public class CarAppearance
     public CarAppearance(Car car, UnityEngine.Color teamColor)
     {
       this.car = car;
-      kIndicate.show(false);
-      dIndicate.show(false);
+      kersIndicator.show(false);
+      drsIndicator.show(false);
     }
 
     public void setKersActive(bool active)
     {
-      kIndicate.setKersActivated(active);
+      kersIndicator.setKersActivated(active);
     }
 
     public void setKersJuice(float fraction)
     {
-      kIndicate.setKersFraction(fraction);
+      kersIndicator.setKersFraction(fraction);
     }
 
     public void setDrsActive(bool active)
     {
-      dIndicate.setDrsActivated(active);
+      drsIndicator.setDrsActivated(active);
     }
 }

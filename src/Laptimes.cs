@@ -81,8 +81,8 @@ public class Laptimes : MonoBehaviour {
         if (driverIndex <= 0) return 0;
         double driverTime = sector[driverIndex].time;
         // Gap is to the car just ahead in the same sector, e.g. 65.2 - 64.9 = 0.3.
-        double gapTime = sector[driverIndex - 1].time;
-        return driverTime - gapTime;
+        double aheadTime = sector[driverIndex - 1].time;
+        return driverTime - aheadTime;
     }
     public double getLead (int driverId) {
         if (!latestSectors.ContainsKey (driverId)) return 0;
@@ -100,8 +100,8 @@ public class Laptimes : MonoBehaviour {
         if (driverIndex <= 0)
             return 0;
         double driverTime = sector[driverIndex].time;
-        double gapTime = sector[0].time;
-        return driverTime - gapTime;
+        double leaderTime = sector[0].time;
+        return driverTime - leaderTime;
     }
     public double getLapTime (int driverId, int lapNum) {
         if (!latestSectors.ContainsKey (driverId)) return 0;

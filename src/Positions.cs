@@ -153,14 +153,14 @@ public class Positions : MonoBehaviour
     public bool isLast(int driverId, bool includeRetirees)
     {
         if (!drvToPos.ContainsKey(driverId)) return false;
-        int leadPos = drvToPos[driverId];
+        int driverPos = drvToPos[driverId];
         foreach (KeyValuePair<int, int> entry in drvToPos)
         {
             int entryDriverId = entry.Key;
             int position = entry.Value;
             if (includeRetirees || !time_panel.isRetired(entryDriverId))
             {
-                if (position > leadPos) return false;
+                if (position > driverPos) return false;
             }
         }
         return true;
@@ -214,19 +214,19 @@ public class Positions : MonoBehaviour
         }
         // Gap fallback: the lowest held position above driverPos below 99, otherwise the driver's
         // own id.
-        int leadPos = 99;
+        int nextPos = 99;
         foreach (KeyValuePair<int, int> entry in posToDrv)
         {
             int position = entry.Key;
             int driver = entry.Value;
             if (includeRetirees || !time_panel.isRetired(driver))
             {
-                if (position > driverPos && position < leadPos) { leadPos = position; }
+                if (position > driverPos && position < nextPos) { nextPos = position; }
             }
         }
-        if (leadPos < 99)
+        if (nextPos < 99)
         {
-            return posToDrv[leadPos];
+            return posToDrv[nextPos];
         }
         return driverId;
     }

@@ -179,10 +179,10 @@ public class TrackBenchmark {
 			tmpBenchmarks = startBenchmarks.GetEnumerator();
 			while(tmpBenchmarks.MoveNext()) {
 				DictionaryEntry tmpBenchmark = tmpBenchmarks.Entry;
-				int outter_key = (int) tmpBenchmark.Key;
+				int outer_key = (int) tmpBenchmark.Key;
 				Dictionary<int, Benchmark> tmpB = (Dictionary<int, Benchmark>) tmpBenchmark.Value;
 				int size = tmpB.Count;
-				data.writeInt (outter_key);
+				data.writeInt (outer_key);
 				data.writeInt (size);
 				IDictionaryEnumerator tmpInnerBenchmarks = tmpB.GetEnumerator();
 				while(tmpInnerBenchmarks.MoveNext()) {
@@ -236,15 +236,15 @@ public class TrackBenchmark {
 				addMainBenchmark(key, b);
 			}
 			
-			int outter_size = input.getInt ();
-			for (int idx = 0; idx < outter_size; idx++) {
-				int outter_key = input.getInt ();
+			int outer_size = input.getInt ();
+			for (int idx = 0; idx < outer_size; idx++) {
+				int outer_key = input.getInt ();
 				int inner_size = input.getInt();
 				for(int i_idx = 0; i_idx < inner_size; i_idx++) {
 					int key = input.getInt ();
 					Benchmark b = new Benchmark ();
 					b.loadData (input);
-					addStartBenchmark (outter_key, key, b);
+					addStartBenchmark (outer_key, key, b);
 				}
 			}
 			
@@ -293,9 +293,9 @@ public class TrackBenchmark {
 		tmpBenchmarks = startBenchmarks.GetEnumerator();
 		while(tmpBenchmarks.MoveNext()) {
 			DictionaryEntry tmpBenchmark = tmpBenchmarks.Entry;
-			int outter_key = (int) tmpBenchmark.Key;
+			int outer_key = (int) tmpBenchmark.Key;
 			Dictionary<int, Benchmark> tmpB = (Dictionary<int, Benchmark>) tmpBenchmark.Value;
-			returnString = returnString + "    RL:" + outter_key + ":";
+			returnString = returnString + "    RL:" + outer_key + ":";
 			if (tmpB.Count > 0) {
 				returnString = returnString + "[\n";
 			}

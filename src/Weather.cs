@@ -92,9 +92,9 @@ public class Weather
 	public void setForecastWeatherSummary(WeatherSummary summary)
 	{
 		WeatherSummary currentForecast = current;
-		double temp = UnityEngine.Random.value;
+		double draw = UnityEngine.Random.value;
 		
-		if (temp < getForecastProbability())
+		if (draw < getForecastProbability())
 		{
 			currentForecast = summary;
 		}
