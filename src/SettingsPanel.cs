@@ -508,13 +508,13 @@ public class SettingsPanel : MonoBehaviour {
             guiScaleText.text = scale.ToString() + "%";
             GUIScale = scale;
             scale = (int)(scale * 1.7);
-            GUIContainer.GUIscale((float)scale / 100f);
+            GUIContainer.GUIscale(scale / 100f);
         }
         else
         {
             GUIScale = scale;
             guiScaleText.text = GUIScale.ToString() + "%";
-            GUIContainer.GUIscale((float)scale / 100f);
+            GUIContainer.GUIscale(scale / 100f);
         }
     }
 
@@ -541,7 +541,7 @@ public class SettingsPanel : MonoBehaviour {
             scale = (int)(GUIScale * 1.7);
         }
 
-        GUIContainer.GUIscale((float)scale / 100f);
+        GUIContainer.GUIscale(scale / 100f);
 
 
     }
@@ -564,7 +564,7 @@ public class SettingsPanel : MonoBehaviour {
             scale = (int)(GUIScale * 1.7);
         }
 
-        GUIContainer.GUIscale((float)scale / 100f);
+        GUIContainer.GUIscale(scale / 100f);
     }
 
     private void swapContainers()

@@ -387,7 +387,7 @@ public class Spline{
 
         float totalLength = this.getLength();
         for (int i = 0; i < segments; ++i){
-            float s = (float)i/(float)segments;
+            float s = (float)i/segments;
             int bezierIndex = this.getBezierIndexAtS(s);
             Bezier bezier = this.getBezier(bezierIndex);
 

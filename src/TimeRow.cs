@@ -348,16 +348,16 @@ lap = lapno;
 				lastLapGapLabel.text = lastLapGapStr;
 				//end temp
 				if(deltaMs > 1000) {
-					lastLapGapLabel.color = (Color32)(new Color32(0xff, 0x33, 0x33, 0xff));		
+					lastLapGapLabel.color = new Color32(0xff, 0x33, 0x33, 0xff);		
 				} else if(deltaMs < 0) {
 					TimesPanel parentTimesPanel=gameObject.GetComponentsInParent<TimesPanel>(true)[0];
 					if(ms == parentTimesPanel.bestLapMs) {
 						lastLapGapLabel.color = new Color(0xff, 0x00, 0xff);
 					} else {
-						lastLapGapLabel.color = (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff));		
+						lastLapGapLabel.color = new Color32(0x79, 0xbf, 0x4a, 0xff);		
 					}
 				} else {
-					lastLapGapLabel.color = (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff));
+					lastLapGapLabel.color = new Color32(0xcc, 0xcc, 0xcc, 0xff);
 				}
 			}
 			lastLapGap = ms;
@@ -370,10 +370,10 @@ lap = lapno;
 				if(ms == parentTimesPanel.bestLapMs) {
 					changeColourInTextArray(timeLabel, new Color(0xff, 0x00, 0xff));
 				} else {
-					changeColourInTextArray(timeLabel, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+					changeColourInTextArray(timeLabel, new Color32(0x79, 0xbf, 0x4a, 0xff));
 				}
 			}else{
-				changeColourInTextArray(timeLabel, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));								
+				changeColourInTextArray(timeLabel, new Color32(0xcc, 0xcc, 0xcc, 0xff));								
 			}
 			timeMs = ms;
 			// Example: 83456 ms gives 1 minute, 23 seconds and 45 hundredths, shown as "1:23.45".
@@ -511,15 +511,15 @@ lap = lapno;
 						lastSector1GapLabel.text = lastSector1GapStr;
 						//end temp
 						if(deltaMs > 1000) {
-							lastSector1GapLabel.color = (Color32)(new Color32(0xff, 0x33, 0x33, 0xff));		
+							lastSector1GapLabel.color = new Color32(0xff, 0x33, 0x33, 0xff);		
 						} else if(deltaMs < 0) {
 							if(ms <= parentTimesPanel.bestS1Ms) {
 								lastSector1GapLabel.color = new Color(0xff, 0x00, 0xff);
 							} else {
-								lastSector1GapLabel.color = (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff));		
+								lastSector1GapLabel.color = new Color32(0x79, 0xbf, 0x4a, 0xff);		
 							}
 						} else {
-							lastSector1GapLabel.color = (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff));
+							lastSector1GapLabel.color = new Color32(0xcc, 0xcc, 0xcc, 0xff);
 						}
 					}
 					// Overwritten only after the delta is drawn, because the delta needs the
@@ -547,12 +547,12 @@ lap = lapno;
 						changeColourInTextArray (s1Label, new Color(0xff, 0x00, 0xff));	
 						sec1col = "#FF00FF";
 					} else {
-						changeColourInTextArray (s1Label, (Color32)(new Color32(0x79, 0xbf, 0x60, 0xff)));
+						changeColourInTextArray (s1Label, new Color32(0x79, 0xbf, 0x60, 0xff));
 						sec1col = "#79bf60";
 					}
 					} else {
-					changeColourInTextArray (s1Label, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
-					changeColourInTextArray (s1BestLabel, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+					changeColourInTextArray (s1Label, new Color32(0xcc, 0xcc, 0xcc, 0xff));
+					changeColourInTextArray (s1BestLabel, new Color32(0xcc, 0xcc, 0xcc, 0xff));
 					sec1col = "#FFFFFF";
 					}
 					break;
@@ -577,15 +577,15 @@ lap = lapno;
 						lastSector2GapLabel.text = lastSector2GapStr;
 						//end temp
 						if(deltaMs > 1000) {
-							lastSector2GapLabel.color = (Color32)(new Color32(0xff, 0x33, 0x33, 0xff));		
+							lastSector2GapLabel.color = new Color32(0xff, 0x33, 0x33, 0xff);		
 						} else if(deltaMs < 0) {
 							if(ms <= parentTimesPanel.bestS2Ms) {
 								lastSector2GapLabel.color = new Color(0xff, 0x00, 0xff);
 							} else {
-								lastSector2GapLabel.color = (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff));		
+								lastSector2GapLabel.color = new Color32(0x79, 0xbf, 0x4a, 0xff);		
 							}
 						} else {
-							lastSector2GapLabel.color = (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff));
+							lastSector2GapLabel.color = new Color32(0xcc, 0xcc, 0xcc, 0xff);
 						}
 					}
 					lastSector2Gap = ms;
@@ -603,12 +603,12 @@ lap = lapno;
 						changeColourInTextArray (s2Label, new Color(0xff, 0x00, 0xff));	
 						sec2col="#FF00FF";
 					} else {
-						changeColourInTextArray (s2Label, (Color32)(new Color32(0x79, 0xbf, 0x60, 0xff)));
+						changeColourInTextArray (s2Label, new Color32(0x79, 0xbf, 0x60, 0xff));
 						sec2col="#79bf60";
 					}
 					} else {
-					changeColourInTextArray (s2Label, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
-					changeColourInTextArray (s2BestLabel, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+					changeColourInTextArray (s2Label, new Color32(0xcc, 0xcc, 0xcc, 0xff));
+					changeColourInTextArray (s2BestLabel, new Color32(0xcc, 0xcc, 0xcc, 0xff));
 						sec2col="#FFFFFF";
 					}
 					break;
@@ -633,15 +633,15 @@ lap = lapno;
 						lastSector3GapLabel.text = lastSector3GapStr;
 						//end temp
 						if(deltaMs > 1000) {
-							lastSector3GapLabel.color = (Color32)(new Color32(0xff, 0x33, 0x33, 0xff));		
+							lastSector3GapLabel.color = new Color32(0xff, 0x33, 0x33, 0xff);		
 						} else if(deltaMs < 0) {
 							if(ms <= parentTimesPanel.bestS3Ms) {
 								lastSector3GapLabel.color = new Color(0xff, 0x00, 0xff);
 							} else {
-								lastSector3GapLabel.color = (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff));		
+								lastSector3GapLabel.color = new Color32(0x79, 0xbf, 0x4a, 0xff);		
 							}
 						} else {
-							lastSector3GapLabel.color = (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff));
+							lastSector3GapLabel.color = new Color32(0xcc, 0xcc, 0xcc, 0xff);
 						}
 					}
 					lastSector3Gap = ms;
@@ -660,12 +660,12 @@ lap = lapno;
 						changeColourInTextArray (s3Label, new Color(0xff, 0x00, 0xff));	
 						sec3col = "#FF00FF";
 						} else {
-						changeColourInTextArray (s3Label, (Color32)(new Color32(0x79, 0xbf, 0x60, 0xff)));
+						changeColourInTextArray (s3Label, new Color32(0x79, 0xbf, 0x60, 0xff));
 						sec3col = "#79bf60";
 						}
 					} else {
-					changeColourInTextArray (s3Label, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
-					changeColourInTextArray (s3BestLabel, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+					changeColourInTextArray (s3Label, new Color32(0xcc, 0xcc, 0xcc, 0xff));
+					changeColourInTextArray (s3BestLabel, new Color32(0xcc, 0xcc, 0xcc, 0xff));
 					sec3col = "#FFFFFF";
 					}
 				// Counting laps here means every sector 3 time adds one lap, including a repeated
@@ -730,7 +730,7 @@ lap = lapno;
 			} else if(ms <= personalBestLapMs) {
 				personalBestLapMs = ms;
 				if(timeMs == personalBestLapMs) {
-				changeColourInTextArray (bestLabel, (Color32)(new Color32(0x79, 0xbf, 0x60, 0xff)));
+				changeColourInTextArray (bestLabel, new Color32(0x79, 0xbf, 0x60, 0xff));
 				} else {
 				changeColourInTextArray (bestLabel, new Color(1, 1, 1));
 				}
@@ -760,7 +760,7 @@ lap = lapno;
 		}
 		public void setBestS1(bool overallBest) {
 			personalBestS1 = true;
-		changeColourInTextArray (s1Label, (Color32)(new Color32(0x79, 0xbf, 0x60, 0xff)));
+		changeColourInTextArray (s1Label, new Color32(0x79, 0xbf, 0x60, 0xff));
 			if(overallBest) {
 				bestS1 = true;
 			changeColourInTextArray (s1Label, new Color(1, 0, 1));
@@ -768,7 +768,7 @@ lap = lapno;
 		}
 		public void setBestS2(bool overallBest) {
 			personalBestS2 = true;
-		changeColourInTextArray (s2Label, (Color32)(new Color32(0x79, 0xbf, 0x60, 0xff)));
+		changeColourInTextArray (s2Label, new Color32(0x79, 0xbf, 0x60, 0xff));
 			if(overallBest) {
 				bestS2 = true;
 			changeColourInTextArray (s2Label, new Color(1, 0, 1));
@@ -776,7 +776,7 @@ lap = lapno;
 		}
 		public void setBestS3(bool overallBest) {
 			personalBestS3 = true;
-		changeColourInTextArray (s3Label, (Color32)(new Color32(0x79, 0xbf, 0x60, 0xff)));
+		changeColourInTextArray (s3Label, new Color32(0x79, 0xbf, 0x60, 0xff));
 			if(overallBest) {
 				bestS3 = true;
 			changeColourInTextArray (s3Label, new Color(1, 0, 1));
@@ -826,7 +826,7 @@ lap = lapno;
 		public void _overtook() {
 			overtook = true;
 			overtookEndTimeMs = Helper.CurrentTimeMillisKERS() + 16000;
-		changeColourInTextArray (positionLabel, (Color32)(new Color32(0x60, 0x99, 0x4a, 0xff)));
+		changeColourInTextArray (positionLabel, new Color32(0x60, 0x99, 0x4a, 0xff));
 		}
 		public void _overtaken() {
 			overtaken = true;
@@ -836,9 +836,9 @@ lap = lapno;
 		
 		public void setPersonalBestLap() {
 			personalBestLap = true;
-		changeColourInTextArray (timeLabel, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+		changeColourInTextArray (timeLabel, new Color32(0x79, 0xbf, 0x4a, 0xff));
 			bestStr = timeStr;
-		changeColourInTextArray (bestLabel, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+		changeColourInTextArray (bestLabel, new Color32(0x79, 0xbf, 0x4a, 0xff));
 		}
 		public void setBestLap() {
 			bestLap = true;
@@ -856,17 +856,17 @@ lap = lapno;
                     if(timeSet && timeMs <= parentTimesPanel.bestLapMs) {
                         changeColourInTextArray(timeLabel, new Color(0xff, 0x00, 0xff));
                     } else if(timeSet && timeMs <= personalBestLapMs) {
-                        changeColourInTextArray(timeLabel, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+                        changeColourInTextArray(timeLabel, new Color32(0x79, 0xbf, 0x4a, 0xff));
                     } else {
-                        changeColourInTextArray(timeLabel, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+                        changeColourInTextArray(timeLabel, new Color32(0xcc, 0xcc, 0xcc, 0xff));
                     }
                     
                     if(bestSet && bestMs <= parentTimesPanel.bestLapMs) {
                         changeColourInTextArray(bestLabel, new Color(1, 0, 1));
                     } else if(bestMs <= personalBestLapMs) {
-                        changeColourInTextArray(bestLabel, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+                        changeColourInTextArray(bestLabel, new Color32(0x79, 0xbf, 0x4a, 0xff));
                     } else {
-                        changeColourInTextArray(bestLabel, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+                        changeColourInTextArray(bestLabel, new Color32(0xcc, 0xcc, 0xcc, 0xff));
                     }
                 }
 
@@ -901,9 +901,9 @@ lap = lapno;
                     if(s1Ms <= parentTimesPanel.bestS1Ms) {
                         changeColourInTextArray(s1Label, new Color(0xff, 0x00, 0xff));
                     } else if(s1Ms <= personalBestS1Ms) {
-                        changeColourInTextArray(s1Label, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+                        changeColourInTextArray(s1Label, new Color32(0x79, 0xbf, 0x4a, 0xff));
                     } else {
-                        changeColourInTextArray(s1Label, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+                        changeColourInTextArray(s1Label, new Color32(0xcc, 0xcc, 0xcc, 0xff));
                     }
                 }
 		public void bestS2Updated() {
@@ -912,9 +912,9 @@ lap = lapno;
                     if(s2Ms <= parentTimesPanel.bestS2Ms) {
                         changeColourInTextArray(s2Label, new Color(0xff, 0x00, 0xff));
                     } else if(s2Ms <= personalBestS2Ms) {
-                        changeColourInTextArray(s2Label, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+                        changeColourInTextArray(s2Label, new Color32(0x79, 0xbf, 0x4a, 0xff));
                     } else {
-                        changeColourInTextArray(s2Label, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+                        changeColourInTextArray(s2Label, new Color32(0xcc, 0xcc, 0xcc, 0xff));
                     }
                 }
 		public void bestS3Updated() {
@@ -923,9 +923,9 @@ lap = lapno;
                     if(s3Ms <= parentTimesPanel.bestS3Ms) {
                         changeColourInTextArray(s3Label, new Color(0xff, 0x00, 0xff));
                     } else if(s3Ms <= personalBestS3Ms) {
-                        changeColourInTextArray(s3Label, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+                        changeColourInTextArray(s3Label, new Color32(0x79, 0xbf, 0x4a, 0xff));
                     } else {
-                        changeColourInTextArray(s3Label, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+                        changeColourInTextArray(s3Label, new Color32(0xcc, 0xcc, 0xcc, 0xff));
                     }
                 }
 
@@ -944,14 +944,14 @@ lap = lapno;
                             changeColourInTextArray(timeLabel, new Color(1, 0, 1));
                             changeColourInTextArray(bestLabel, new Color(1, 0, 1));
                             } else {
-                            changeColourInTextArray(timeLabel, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+                            changeColourInTextArray(timeLabel, new Color32(0x79, 0xbf, 0x4a, 0xff));
                             }
                         } else {
-                        changeColourInTextArray(timeLabel, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+                        changeColourInTextArray(timeLabel, new Color32(0xcc, 0xcc, 0xcc, 0xff));
                             if(bestMs <= parentTimesPanel.bestLapMs) {
                             changeColourInTextArray(bestLabel, new Color(1, 0, 1));
                             } else {
-                            changeColourInTextArray(bestLabel, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+                            changeColourInTextArray(bestLabel, new Color32(0xcc, 0xcc, 0xcc, 0xff));
                             }
                         }
                     }
@@ -972,7 +972,7 @@ lap = lapno;
                         if(personalBestS1Ms <= parentTimesPanel.bestS1Ms) {
                         changeColourInTextArray(s1BestLabel, new Color(0xff, 0x00, 0xff));
                         } else {
-                        changeColourInTextArray(s1BestLabel, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+                        changeColourInTextArray(s1BestLabel, new Color32(0x79, 0xbf, 0x4a, 0xff));
                         }
                     }
                 }
@@ -988,7 +988,7 @@ lap = lapno;
                         if(personalBestS2Ms <= parentTimesPanel.bestS2Ms) {
                         changeColourInTextArray(s2BestLabel, new Color(0xff, 0x00, 0xff));
                         } else {
-                        changeColourInTextArray(s2BestLabel, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+                        changeColourInTextArray(s2BestLabel, new Color32(0x79, 0xbf, 0x4a, 0xff));
                         }
                     }
                 }
@@ -1004,7 +1004,7 @@ lap = lapno;
 						if(personalBestS3Ms <= parentTimesPanel.bestS3Ms) {
 						changeColourInTextArray(s3BestLabel, new Color(0xff, 0x00, 0xff));
 						} else {
-						changeColourInTextArray(s3BestLabel, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+						changeColourInTextArray(s3BestLabel, new Color32(0x79, 0xbf, 0x4a, 0xff));
 						}
 					}
 				}
@@ -1016,25 +1016,25 @@ lap = lapno;
 		public void cancelBestS1() {
 			bestS1 = false;
 			if(personalBestS1) {
-			changeColourInTextArray(s1Label, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+			changeColourInTextArray(s1Label, new Color32(0x79, 0xbf, 0x4a, 0xff));
 			} else {
-			changeColourInTextArray(s1Label, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+			changeColourInTextArray(s1Label, new Color32(0xcc, 0xcc, 0xcc, 0xff));
 			}
 		}
 		public void cancelBestS2() {
 			bestS2 = false;
 			if(personalBestS2) {
-			changeColourInTextArray(s2Label, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+			changeColourInTextArray(s2Label, new Color32(0x79, 0xbf, 0x4a, 0xff));
 			} else {
-			changeColourInTextArray(s2Label, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+			changeColourInTextArray(s2Label, new Color32(0xcc, 0xcc, 0xcc, 0xff));
 			}
 		}
 		public void cancelBestS3() {
 			bestS3 = false;
 			if(personalBestS3) {
-			changeColourInTextArray(s3Label, (Color32)(new Color32(0x79, 0xbf, 0x4a, 0xff)));
+			changeColourInTextArray(s3Label, new Color32(0x79, 0xbf, 0x4a, 0xff));
 			} else {
-			changeColourInTextArray(s3Label, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+			changeColourInTextArray(s3Label, new Color32(0xcc, 0xcc, 0xcc, 0xff));
 			}
 		}
 
@@ -1072,31 +1072,31 @@ lap = lapno;
 		switch (tyreCompound) {
 		case 0:
 			changeStringInTextArray(tyreLabel, "US");
-			changeColourInImageArray(tyreImage, (Color32)(new Color32(0xcc, 0x33, 0x99, 0xff)));
+			changeColourInImageArray(tyreImage, new Color32(0xcc, 0x33, 0x99, 0xff));
 			break;
 		case 1:
 			changeStringInTextArray(tyreLabel, "SS");
-			changeColourInImageArray(tyreImage, (Color32)(new Color32(0xd6, 0x5e, 0x56, 0xff)));
+			changeColourInImageArray(tyreImage, new Color32(0xd6, 0x5e, 0x56, 0xff));
 			break;
 		case 2:
 			changeStringInTextArray(tyreLabel, "S");
-			changeColourInImageArray(tyreImage, (Color32)(new Color32(0xd9, 0xc3, 0x62, 0xff)));
+			changeColourInImageArray(tyreImage, new Color32(0xd9, 0xc3, 0x62, 0xff));
 			break;
 		case 3:
 			changeStringInTextArray(tyreLabel, "M");
-			changeColourInImageArray(tyreImage, (Color32)(new Color32(0xd9, 0xd9, 0xd9, 0xff)));
+			changeColourInImageArray(tyreImage, new Color32(0xd9, 0xd9, 0xd9, 0xff));
 			break;
 		case 4:
 			changeStringInTextArray(tyreLabel, "H");
-			changeColourInImageArray(tyreImage, (Color32)(new Color32(0xd9, 0x8f, 0x41, 0xff)));
+			changeColourInImageArray(tyreImage, new Color32(0xd9, 0x8f, 0x41, 0xff));
 			break;
 		case 5:
 			changeStringInTextArray(tyreLabel, "I");
-			changeColourInImageArray(tyreImage, (Color32)(new Color32(0x76, 0xa6, 0x63, 0xff)));
+			changeColourInImageArray(tyreImage, new Color32(0x76, 0xa6, 0x63, 0xff));
 			break;
 		default:
 			changeStringInTextArray(tyreLabel, "W");
-			changeColourInImageArray(tyreImage, (Color32)(new Color32(0x36, 0x7e, 0xb3, 0xff)));
+			changeColourInImageArray(tyreImage, new Color32(0x36, 0x7e, 0xb3, 0xff));
 			break; 
 		}
 	}
@@ -1160,12 +1160,12 @@ RenderActive.HideUpdate(g);
         // grey, even if the other highlight is still running.
         if(overtook && current_time > overtookEndTimeMs) {
             overtook = false;
-			changeColourInTextArray (positionLabel, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+			changeColourInTextArray (positionLabel, new Color32(0xcc, 0xcc, 0xcc, 0xff));
 			
 		}
         if(overtaken && current_time > overtakenEndTimeMs) {
             overtaken = false;
-			changeColourInTextArray (positionLabel, (Color32)(new Color32(0xcc, 0xcc, 0xcc, 0xff)));
+			changeColourInTextArray (positionLabel, new Color32(0xcc, 0xcc, 0xcc, 0xff));
 		}
 
 		siblingIndex = transform.GetSiblingIndex ();

@@ -500,11 +500,11 @@ public class ViewerManager : MonoBehaviour {
         }
         if (pushLevel > 5)
         {
-            pushLevel = (float) 5;
+            pushLevel = 5f;
         }
         else if (pushLevel < 0)
         {
-            pushLevel = (float) 0;
+            pushLevel = 0f;
         }
 
         // The message is sent before the local panels change, so the UI reflects the value that
