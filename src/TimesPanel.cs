@@ -326,7 +326,6 @@ public class TimesPanel : MonoBehaviour
 			while (en.MoveNext())
 			{
 				var kvp = en.Entry;
-				int driverId = (int)kvp.Key;
 				TimeRow row = (TimeRow)kvp.Value;
 				row.bestS1Updated();
 			}
@@ -344,7 +343,6 @@ public class TimesPanel : MonoBehaviour
 			while (en.MoveNext())
 			{
 				var kvp = en.Entry;
-				int driverId = (int)kvp.Key;
 				TimeRow row = (TimeRow)kvp.Value;
 				row.bestS2Updated();
 			}
@@ -362,7 +360,6 @@ public class TimesPanel : MonoBehaviour
 			while (en.MoveNext())
 			{
 				var kvp = en.Entry;
-				int driverId = (int)kvp.Key;
 				TimeRow row = (TimeRow)kvp.Value;
 				row.bestS3Updated();
 			}

@@ -156,8 +156,6 @@ public class ViewerManager : MonoBehaviour {
 		// Id -1 is reserved for server messages, so that chat from the server resolves to a name.
 		this.m_chatManagers.Add(-1,"Server announcement");
 	
-        float w = Screen.width; 
-        float h = Screen.height;     
 	    this.uiContainer.showView();
 
         this.track_object = m_track.GetComponent<TrackObject>();
