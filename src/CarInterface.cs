@@ -245,8 +245,8 @@ public class CarInterface : MonoBehaviour
                 audio_source.volume = 0.1f;
                 // Range with int bounds excludes the upper bound, so any pass clip can be chosen;
                 // an empty array would fail here.
-                int _n = UnityEngine.Random.Range(0, passSound.Length);
-                audio_source.clip = passSound[_n];
+                int passIndex = UnityEngine.Random.Range(0, passSound.Length);
+                audio_source.clip = passSound[passIndex];
                 break;
             case "PitIn":
                 audio_source.volume = 0.3f;

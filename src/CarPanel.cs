@@ -95,12 +95,12 @@ public class CarPanel : MonoBehaviour {
 
         // Every part colour below uses 0.5 as the cut-off: above it is green, at or below it is
         // red.
-        CarCondition temp = car_class.getCarCondition(); //car condition changes to the health for each car part
+        CarCondition condition = car_class.getCarCondition(); //car condition changes to the health for each car part
 
         //Colour for car body part depending on health
         if (car_frontwing != null) {
             
-            if (temp.getFrontWingCondition() > 0.5f)
+            if (condition.getFrontWingCondition() > 0.5f)
             {
                 car_frontwing.color = new Color32(95, 153, 73, 255);
             }
@@ -113,7 +113,7 @@ public class CarPanel : MonoBehaviour {
         if (car_rearwing != null)
         {
             
-            if (temp.getRearWingCondition() > 0.5f)
+            if (condition.getRearWingCondition() > 0.5f)
             {
                 car_rearwing.color = new Color32(95, 153, 73, 255);
             }
@@ -124,7 +124,7 @@ public class CarPanel : MonoBehaviour {
         }
 
         //Colour for car tyres
-        if (temp.getTyreCondition() > 0.5f)
+        if (condition.getTyreCondition() > 0.5f)
         {
 
             foreach (Image img in car_tyres)
@@ -142,19 +142,19 @@ public class CarPanel : MonoBehaviour {
         }
  
 
-        int gear_udpate = car_class.getGear(); //gear number from car class
+        int gear = car_class.getGear(); //gear number from car class
         if (gears[0] != null) {
             // Shows the gears either side of the current one, so the first and last entries can go
             // below or above the real gear range.
-            gears[0].text = (gear_udpate - 1).ToString(); //changes gear text to current gear
+            gears[0].text = (gear - 1).ToString(); //changes gear text to current gear
         }
         if (gears[1] != null)
         {
-            gears[1].text = (gear_udpate).ToString();
+            gears[1].text = (gear).ToString();
         }
         if (gears[2] != null)
         {
-            gears[2].text = (gear_udpate + 1).ToString();
+            gears[2].text = (gear + 1).ToString();
         }
 
         //fill bars to show how much brake and throttle is being pressed
@@ -178,9 +178,9 @@ public class CarPanel : MonoBehaviour {
         //if tyre value exists, display it as percentage
         if (tyre_value != null) {
             // Format "#" prints an empty string for zero, so a fully worn part shows just "%".
-            tyre_value.text = (temp.getTyreCondition() * 100).ToString("#") + "%";
+            tyre_value.text = (condition.getTyreCondition() * 100).ToString("#") + "%";
             //colours value green or red depending on the percentage number
-            if (temp.getTyreCondition() > 0.5f)
+            if (condition.getTyreCondition() > 0.5f)
             {
                 tyre_value.color = new Color32(95, 153, 73, 255);
                 tyre_text.color = new Color32(95, 153, 73, 255);
@@ -196,8 +196,8 @@ public class CarPanel : MonoBehaviour {
         //all the same as above for each of the car conditions
         if (engine_value != null)
         {
-            engine_value.text = (temp.getEngineCondition() * 100).ToString("#") + "%";
-            if (temp.getEngineCondition() > 0.5f)
+            engine_value.text = (condition.getEngineCondition() * 100).ToString("#") + "%";
+            if (condition.getEngineCondition() > 0.5f)
             {
                 engine_value.color = new Color32(95, 153, 73, 255);
                 engine_text.color = new Color32(95, 153, 73, 255);
@@ -210,8 +210,8 @@ public class CarPanel : MonoBehaviour {
             }
         } if (car_value != null)
         {
-            car_value.text = (temp.getInternalsCondition() * 100).ToString("#") + "%";
-            if (temp.getInternalsCondition() > 0.5f)
+            car_value.text = (condition.getInternalsCondition() * 100).ToString("#") + "%";
+            if (condition.getInternalsCondition() > 0.5f)
             {
                 car_value.color = new Color32(95, 153, 73, 255);
                 car_text.color = new Color32(95, 153, 73, 255);

@@ -16,8 +16,8 @@ public class ChatMessage : MonoBehaviour
     {
         chatText = GetComponent<Text>();
         chat_bases = GameObject.Find("OBJECT_POOL").transform.Find("CHAT_BASES").transform;
-        Transform temp = this.transform.Find("CHAT_MANAGER");
-        if (temp)
+        Transform manager = this.transform.Find("CHAT_MANAGER");
+        if (manager)
         {
             chat_manager = this.transform.Find("CHAT_MANAGER").GetComponent<Text>();
         }

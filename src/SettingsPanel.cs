@@ -257,14 +257,14 @@ public class SettingsPanel : MonoBehaviour {
 
 
     /// <summary>
-    /// With updateOveride false, a click flips the value. With true, the current value is only
+    /// With updateOverride false, a click flips the value. With true, the current value is only
     /// shown and applied, which is what loading and OnEnable need.
     /// </summary>
-    void SoundSelect(bool updateOveride = false)
+    void SoundSelect(bool updateOverride = false)
     {
         AudioControl audio = this.GUIContainer.GetComponent<AudioControl>();
 
-        if (updateOveride == false)
+        if (updateOverride == false)
         {
             switch (soundSelectorValue)
             {
@@ -298,10 +298,10 @@ public class SettingsPanel : MonoBehaviour {
     /// GameDirector quality. Because of that write, saveSettings compares against GameDirector
     /// rather than this enum.
     /// </summary>
-    void QualitySelect(bool updateOveride = false)
+    void QualitySelect(bool updateOverride = false)
     {
 
-        if (updateOveride == false)
+        if (updateOverride == false)
         {
             switch (qualitySelectorValue)
             {
@@ -357,10 +357,10 @@ public class SettingsPanel : MonoBehaviour {
     /// Cycles DEFAULT, ICONS_ONLY, CARS_ONLY, PROFILE_ONLY, then the quality limits below are
     /// applied.
     /// </summary>
-    void CarDisplaySelect(bool updateOveride = false)
+    void CarDisplaySelect(bool updateOverride = false)
     {
 
-        if (updateOveride == false)
+        if (updateOverride == false)
         {
             switch (carDisplaySelectorValue)
             {
@@ -417,9 +417,9 @@ public class SettingsPanel : MonoBehaviour {
     /// <summary>
     /// Cycles number, position, initials, and tells the viewer which label to draw on the cars.
     /// </summary>
-    void CarIconSelect(bool updateOveride = false)
+    void CarIconSelect(bool updateOverride = false)
     {
-        if (updateOveride == false)
+        if (updateOverride == false)
         {
             switch (carIconSelectorValue)
             {
@@ -452,9 +452,9 @@ public class SettingsPanel : MonoBehaviour {
         }
     }
 
-    void TimingDisplaySelect(bool updateOveride = false)
+    void TimingDisplaySelect(bool updateOverride = false)
     {
-        if (updateOveride == false)
+        if (updateOverride == false)
         {
             switch (timingDisplaySelectorValue)
             {

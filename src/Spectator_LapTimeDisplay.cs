@@ -24,7 +24,7 @@ public class Spectator_LapTimeDisplay : MonoBehaviour
 	/// Cursor equal to the followed car's position minus 2; Up/Down show positions cursor, cursor+1
 	/// and cursor+2. Range is -1 (position 1) to 30 (position 32).
 	/// </summary>
-	private int currentAcitveSlot = -1;
+	private int currentActiveSlot = -1;
 
 	private void Update () 
 	{
@@ -127,7 +127,7 @@ public class Spectator_LapTimeDisplay : MonoBehaviour
 
 		int spectatorPos = viewerManager.uiContainer.positions.getPositionOfDriver( viewerManager.spectatorDriverID  );
 		// Keeps the Up/Down cursor on the watched car, e.g. position 5 gives 3.
-		currentAcitveSlot = spectatorPos-2;
+		currentActiveSlot = spectatorPos-2;
 
 		
 	}
@@ -176,30 +176,30 @@ public class Spectator_LapTimeDisplay : MonoBehaviour
 	
 	public void UpButton()
 	{
-		currentAcitveSlot--;
+		currentActiveSlot--;
 
 		
 
 		// -1 is the floor, where position 1 is followed from the first slot.
-		if(currentAcitveSlot < -1)
+		if(currentActiveSlot < -1)
 		{
-			currentAcitveSlot = -1;
+			currentActiveSlot = -1;
 		}
 
 
-		if(currentAcitveSlot > 0 && currentAcitveSlot < 31)
+		if(currentActiveSlot > 0 && currentActiveSlot < 31)
 		{
 			// Child index cursor-1 is position cursor; e.g. cursor 3 shows positions 3, 4 and 5
 			// and follows position 5 in the highlighted third slot.
-			TimeRow row = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentAcitveSlot -1) ).GetComponent<TimeRow>();
+			TimeRow row = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentActiveSlot -1) ).GetComponent<TimeRow>();
 			int driverToBeViewed = row.getDriverId();
 			Copy(lapContainer_firstSlot, driverToBeViewed, 0);
 
-			TimeRow row2 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentAcitveSlot + 1 ) -1).GetComponent<TimeRow>();
+			TimeRow row2 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentActiveSlot + 1 ) -1).GetComponent<TimeRow>();
 			int driverToBeViewed2 = row2.getDriverId();
 			Copy(lapContainer_secondSlot, driverToBeViewed2, 1);
 
-			TimeRow row3 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentAcitveSlot +2 ) -1).GetComponent<TimeRow>();
+			TimeRow row3 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentActiveSlot +2 ) -1).GetComponent<TimeRow>();
 			int driverToBeViewed3 = row3.getDriverId();
 			Copy(lapContainer_thirdSlot, driverToBeViewed3, 2);
 
@@ -214,18 +214,18 @@ public class Spectator_LapTimeDisplay : MonoBehaviour
 		}
 		// At 0 and -1 the rows are not recopied; only the highlight moves, to position 2 in the
 		// second slot or position 1 in the first.
-		if( currentAcitveSlot == 0)
+		if( currentActiveSlot == 0)
 		{
-			TimeRow row3 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentAcitveSlot +2 ) -1).GetComponent<TimeRow>();
+			TimeRow row3 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentActiveSlot +2 ) -1).GetComponent<TimeRow>();
 			int driverToBeViewed3 = row3.getDriverId();
 			lapContainer_secondSlot.GetComponent<Image>().color  = new Color32(100,155,135,93);
 			lapContainer_thirdSlot.GetComponent<Image>().color  = new Color32(0,0,255,0);
 			viewerManager.m_car_objects.transform.Find("DRIVERCAR" + driverToBeViewed3).gameObject.GetComponent<CarInterface>().followMeFunction();
 
 		}
-		if(currentAcitveSlot == -1)
+		if(currentActiveSlot == -1)
 		{
-			TimeRow row3 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentAcitveSlot +2 ) -1).GetComponent<TimeRow>();
+			TimeRow row3 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentActiveSlot +2 ) -1).GetComponent<TimeRow>();
 			int driverToBeViewed3 = row3.getDriverId();
 			lapContainer_secondSlot.GetComponent<Image>().color  = new Color32(0,0,255,0);
 			lapContainer_firstSlot.GetComponent<Image>().color  = new Color32(100,155,135,93);
@@ -236,12 +236,12 @@ public class Spectator_LapTimeDisplay : MonoBehaviour
 	
 	public void DownButton()
 	{
-		currentAcitveSlot++;
+		currentActiveSlot++;
 
 		// GetChild(cursor+1) must stay in range, so at the cap of 30 the board needs 32 rows.
-		if(currentAcitveSlot > 30)
+		if(currentActiveSlot > 30)
 		{
-			currentAcitveSlot = 30;
+			currentActiveSlot = 30;
 		}
 		
 		// The highlight colour doubles as state: a highlighted first slot means the cursor was at
@@ -253,24 +253,24 @@ public class Spectator_LapTimeDisplay : MonoBehaviour
 		}
 
 		// Cursor 0 follows position 2 without recopying rows.
-		if(currentAcitveSlot == 0)
+		if(currentActiveSlot == 0)
 		{
-			TimeRow row3 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentAcitveSlot +2 ) -1).GetComponent<TimeRow>();
+			TimeRow row3 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentActiveSlot +2 ) -1).GetComponent<TimeRow>();
 			int driverToBeViewed3 = row3.getDriverId();
 			viewerManager.m_car_objects.transform.Find("DRIVERCAR" + driverToBeViewed3).gameObject.GetComponent<CarInterface>().followMeFunction();
 			return;
 		}
-		if(currentAcitveSlot > 0 && currentAcitveSlot < 31)
+		if(currentActiveSlot > 0 && currentActiveSlot < 31)
 		{
-			TimeRow row = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentAcitveSlot -1) ).GetComponent<TimeRow>();
+			TimeRow row = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentActiveSlot -1) ).GetComponent<TimeRow>();
 			int driverToBeViewed = row.getDriverId();
 			Copy(lapContainer_firstSlot, driverToBeViewed, 0);
 
-			TimeRow row2 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentAcitveSlot + 1 ) -1).GetComponent<TimeRow>();
+			TimeRow row2 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentActiveSlot + 1 ) -1).GetComponent<TimeRow>();
 			int driverToBeViewed2 = row2.getDriverId();
 			Copy(lapContainer_secondSlot, driverToBeViewed2, 1);
 
-			TimeRow row3 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentAcitveSlot +2 ) -1).GetComponent<TimeRow>();
+			TimeRow row3 = viewerManager.uiContainer.laptime_board.transform.GetChild( (currentActiveSlot +2 ) -1).GetComponent<TimeRow>();
 			int driverToBeViewed3 = row3.getDriverId();
 			Copy(lapContainer_thirdSlot, driverToBeViewed3, 2);
 

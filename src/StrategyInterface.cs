@@ -262,8 +262,8 @@ public class StrategyInterface: MonoBehaviour
         tyre_info.Add(stint_id, stint_container.parent.transform.Find("INFO_TYRE_LABEL").GetComponent<Text>());
 
         stint_text.Add(stint_id, container.Find("STINT_NUMBER"));
-        Text nstN = stint_text[stint_id].GetComponent<Text>();
-        nstN.text = Translations._translate.getTranslation("TYRE_STINT") + " " + stint_id;
+        Text stintLabel = stint_text[stint_id].GetComponent<Text>();
+        stintLabel.text = Translations._translate.getTranslation("TYRE_STINT") + " " + stint_id;
         RenderActive.Show(stint_text[stint_id].gameObject);
         RenderActive.Hide(pitStopInText[stint_id].gameObject);
         
@@ -404,8 +404,8 @@ public class StrategyInterface: MonoBehaviour
                 // estimateLapsLeft, a zero or positive rate is taken as 0.3 litres per lap. Example:
                 // 30 litres at -2.5 per lap gives 12.0 laps.
                 float fuelPerLap = car.fuelPerLap >= 0 ? 0.3f : -car.fuelPerLap;
-                float fuelPerLapNoCero = fuelPerLap != 0 ? fuelPerLap : 0.1f;
-                float lapsLeft = fuelAmount / fuelPerLapNoCero;
+                float fuelPerLapNonZero = fuelPerLap != 0 ? fuelPerLap : 0.1f;
+                float lapsLeft = fuelAmount / fuelPerLapNonZero;
                 return lapsLeft;
             }
         }
@@ -425,8 +425,8 @@ public class StrategyInterface: MonoBehaviour
                 // lap is assumed. Example: 60 litres then reads 200.0 laps.
                 float fuelPerLap = car.fuelPerLap >= 0 ? 0.3f : -car.fuelPerLap ;
 
-                float fuelPerLapNoCero = fuelPerLap != 0 ? fuelPerLap : 0.1f;
-                float lapsLeft = fuelAmount / fuelPerLapNoCero;
+                float fuelPerLapNonZero = fuelPerLap != 0 ? fuelPerLap : 0.1f;
+                float lapsLeft = fuelAmount / fuelPerLapNonZero;
                 return lapsLeft;
             }
         }

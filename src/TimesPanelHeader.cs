@@ -87,10 +87,10 @@ public class TimesPanelHeader : MonoBehaviour {
 	public void changeViewable(string oldObject, string newObject, bool automatic_changes)
 	{
 		RenderActive.Hide(transform.FindChild(oldObject).gameObject);
-		GameObject temp = transform.FindChild(newObject).gameObject;
+		GameObject header = transform.FindChild(newObject).gameObject;
 		// Every header named by newObject needs a TimePanelHeadButton component.
-		temp.GetComponent<TimePanelHeadButton> ().automatic_changes = automatic_changes;
-		RenderActive.Show(temp);
+		header.GetComponent<TimePanelHeadButton> ().automatic_changes = automatic_changes;
+		RenderActive.Show(header);
 		// Holds at most ten active headers, and an eleventh would throw. Slots past the active
 		// count stay null.
 		GameObject[] panel = new GameObject[10];

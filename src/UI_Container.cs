@@ -148,16 +148,16 @@ public class UI_Container : MonoBehaviour
     /// </summary>
     public void tutorialContinueBtnClicked()
     {
-        int temCounter = 0;
+        int activePage = 0;
         for (int i = 0; i < allTutorials.Length; i++)
         {
             if (allTutorials[i].activeSelf == true)
             {
-                temCounter = i; 
-                allTutorials[temCounter].SetActive(false);
-                if (temCounter + 1 < allTutorials.Length)
+                activePage = i; 
+                allTutorials[activePage].SetActive(false);
+                if (activePage + 1 < allTutorials.Length)
                 {
-                    allTutorials[(temCounter + 1)].SetActive(true);
+                    allTutorials[(activePage + 1)].SetActive(true);
                 }
                 else
                 {
