@@ -20,8 +20,7 @@ public class Helper
     public static long CurrentTimeMillisKERS()
     {
         // Casting truncates the fractional milliseconds toward zero.
-        long retval = (long)(System.DateTime.UtcNow - Jan1st1970).TotalMilliseconds;
-        return retval;
+        return (long)(System.DateTime.UtcNow - Jan1st1970).TotalMilliseconds;
     }
 
     /// <summary>
@@ -31,8 +30,7 @@ public class Helper
     public static long CurrentTimeMillis()
     {
 
-        long retval = (long)(System.DateTime.UtcNow - Jan1st1970).TotalMilliseconds;
-        return retval;
+        return (long)(System.DateTime.UtcNow - Jan1st1970).TotalMilliseconds;
     }
 
     /// <summary>

@@ -401,8 +401,7 @@ public class LoadSceneObjects : MonoBehaviour {
     /// Always asks for 2048 and falls back to the same 2048 address.
     /// </summary>
     public IEnumerator queueLoadingTrackTextures(int trackId, Texture2D tex) {
-        int trackQuality = 8192;
-        trackQuality = 2048;
+        int trackQuality = 2048;
         QueuedObject qObject = new QueuedObject(server + "map/" + trackId + "/" + trackQuality + ".jpg", tex, null, null, server + "map/" + trackId + "/2048.jpg");
         queuedObjects.Add(qObject);
         while (!qObject.isDownloaded) {
