@@ -42,7 +42,7 @@ public class GameDirector : MonoBehaviour
     public GameObject portraitSplash;
     public GameObject landscapeSplash;
 
-    bool onceTwice;
+    bool quitArmed;
 
     public int appVersion = 1;
 
@@ -143,11 +143,11 @@ public class GameDirector : MonoBehaviour
     void startViewer()
     {
 
-        GameObject _linker = GameObject.FindWithTag("Linker");
-        if (_linker != null)
+        GameObject linkerObject = GameObject.FindWithTag("Linker");
+        if (linkerObject != null)
         {
 
-            Linker linker = _linker.GetComponent<Linker>();
+            Linker linker = linkerObject.GetComponent<Linker>();
 
             LoadSceneObjects sceneObjects = linker.splash.GetComponent<LoadSceneObjects>();
 
@@ -270,9 +270,9 @@ public class GameDirector : MonoBehaviour
         if (Input.GetKeyUp(KeyCode.Escape))
         {
             // The first Escape only arms the quit; the second one closes the app.
-            if (!onceTwice)
+            if (!quitArmed)
             {
-                onceTwice = true;
+                quitArmed = true;
             }
             else
             {
@@ -412,15 +412,15 @@ public class GameDirector : MonoBehaviour
         }
         else
         {
-            LoginStore[] LoginStores = storedLogins;
+            LoginStore[] oldLogins = storedLogins;
             // Grows the array by one and copies the old entries into it, so the profiles keep
             // their order.
-            storedLogins = new LoginStore[LoginStores.Length + 1];
+            storedLogins = new LoginStore[oldLogins.Length + 1];
 
             int index = 0;
-            foreach (LoginStore login in LoginStores)
+            foreach (LoginStore login in oldLogins)
             {
-                storedLogins[index] = LoginStores[index];
+                storedLogins[index] = oldLogins[index];
                 index++;
             }
 

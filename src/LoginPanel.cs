@@ -19,16 +19,16 @@ public class LoginPanel : MonoBehaviour {
                 if (child != null) Destroy(child.gameObject);
             }
             int i = 0;
-            foreach (GameDirector.LoginStore logins in GameDirector.gameDirector.storedLogins) {
+            foreach (GameDirector.LoginStore login in GameDirector.gameDirector.storedLogins) {
                 GameObject loginRowObject = (GameObject)Instantiate(Resources.Load("LOGIN_ROW"));
-                loginRowObject.name = logins.profileName;
+                loginRowObject.name = login.profileName;
                 Text profileNameText = loginRowObject.transform.Find("CONTAINER/PROFILENAME").GetComponent<Text>();
-                profileNameText.text = logins.profileName;
+                profileNameText.text = login.profileName;
                 Button buttonClick = loginRowObject.transform.Find("CONTAINER").GetComponent<Button>();
                 // Copied so that each listener keeps its own row index and not the final value of
                 // i.
-                int tempInt = i;
-                buttonClick.onClick.AddListener(() => { ClickedLogin(tempInt); });
+                int rowIndex = i;
+                buttonClick.onClick.AddListener(() => { ClickedLogin(rowIndex); });
                 loginRowObject.transform.SetParent(container);
                 i++;
             }

@@ -302,16 +302,16 @@ public class obraNo_Site_Loader : MonoBehaviour
 
         if (string.Equals(message.path, "login"))
         {
-            int _PlayerId  = message.args.ContainsKey("u1") ? int.Parse(message.args["u1"]) : 0;
-            string _PlayerConfirm  = message.args.ContainsKey("u2") ? message.args["u2"] : string.Empty;
+            int playerId  = message.args.ContainsKey("u1") ? int.Parse(message.args["u1"]) : 0;
+            string playerConfirm  = message.args.ContainsKey("u2") ? message.args["u2"] : string.Empty;
 
             // A u1 of 0 with an empty u2 asks for the saved login; any other pair is stored
             // instead.
-            if(_PlayerId ==0 && _PlayerConfirm == ""){
+            if(playerId ==0 && playerConfirm == ""){
                 skipLoginCallBack();
             }else{
-                PlayerPrefs.SetInt("u1",_PlayerId);
-                PlayerPrefs.SetString("u2",_PlayerConfirm);
+                PlayerPrefs.SetInt("u1",playerId);
+                PlayerPrefs.SetString("u2",playerConfirm);
                 PlayerPrefs.Save();
             }
            
@@ -336,14 +336,14 @@ public class obraNo_Site_Loader : MonoBehaviour
     /* facebook login */
     public void loginFacebook()
     {
-        string PlatformName = "Facebook";
+        string platformName = "Facebook";
         // Every user value is escaped; only the fixed platform name is inserted as is.
-        string jsString = "cmsLogin({platform: '"+PlatformName+"', platformUserId: '"+EscapeJs(FbLoginScript.instance.PlayerID)+"', platformAccessToken: '"+EscapeJs(FbLoginScript.instance.FbAccessToken)+"', email: '"+EscapeJs(FbLoginScript.instance.PlayerEmail)+"', firstName: '"+EscapeJs(FbLoginScript.instance.PlayerFirstName)+"', lastName: '"+EscapeJs(FbLoginScript.instance.PlayerLastName)+"', timezone: '"+EscapeJs(FbLoginScript.instance.PlayerTimeZone)+"', language: '"+EscapeJs(FbLoginScript.instance.PlayerDeviceLanguage)+"'})";
+        string jsString = "cmsLogin({platform: '"+platformName+"', platformUserId: '"+EscapeJs(FbLoginScript.instance.PlayerID)+"', platformAccessToken: '"+EscapeJs(FbLoginScript.instance.FbAccessToken)+"', email: '"+EscapeJs(FbLoginScript.instance.PlayerEmail)+"', firstName: '"+EscapeJs(FbLoginScript.instance.PlayerFirstName)+"', lastName: '"+EscapeJs(FbLoginScript.instance.PlayerLastName)+"', timezone: '"+EscapeJs(FbLoginScript.instance.PlayerTimeZone)+"', language: '"+EscapeJs(FbLoginScript.instance.PlayerDeviceLanguage)+"'})";
         _webView.EvaluatingJavaScript(jsString);
 
     }
 
-    public void iapCallBackToServer(string recieptID,string productID,string purchaseToken,string packageName,string payload)
+    public void iapCallBackToServer(string receiptID,string productID,string purchaseToken,string packageName,string payload)
     {
         // userId always reaches the page as the quoted text null.
         string userId = "null";
@@ -416,7 +416,7 @@ public class obraNo_Site_Loader : MonoBehaviour
             case RuntimePlatform.TizenPlayer:
                 break;
         }
-       string jsString = "iap({platform: '"+platform+"', payload: '"+EscapeJs(payload)+"', receiptId: '"+EscapeJs(recieptID)+"', productId: '"+EscapeJs(productID)+"', userId: '"+userId+"', purchaseToken: '"+EscapeJs(purchaseToken)+"', packageName: '"+EscapeJs(packageName)+"'})";
+       string jsString = "iap({platform: '"+platform+"', payload: '"+EscapeJs(payload)+"', receiptId: '"+EscapeJs(receiptID)+"', productId: '"+EscapeJs(productID)+"', userId: '"+userId+"', purchaseToken: '"+EscapeJs(purchaseToken)+"', packageName: '"+EscapeJs(packageName)+"'})";
        _webView.EvaluatingJavaScript(jsString);
     }
 

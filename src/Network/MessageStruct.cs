@@ -55,9 +55,9 @@ namespace Network {
 
         public void writeByte(byte data) {
             //since we've no way to append a byte, we put it in as an array.
-            byte[] hello = new byte[1];
-            hello[0] = data;
-            addToArray(hello);
+            byte[] oneByte = new byte[1];
+            oneByte[0] = data;
+            addToArray(oneByte);
         }
 
         public void writeBool(bool data) {
@@ -143,7 +143,7 @@ namespace Network {
             return nextVal;
         }
         public char getChar() {
-            char nextVal = (Char)_bytes[index];
+            char nextVal = (char)_bytes[index];
             index += 1;//1*8bit char
             return nextVal;
         }

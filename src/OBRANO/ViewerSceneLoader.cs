@@ -149,9 +149,9 @@ namespace OBRANO
                 //Find the director, and translate.
                 GameObject director = GameObject.Find ("GAME_DIRECTOR");
                 if (director != null) {
-                    Translations _translations = director.GetComponent<Translations>();
-                    if(_translations != null){
-                        _translations.translateObjects();
+                    Translations translations = director.GetComponent<Translations>();
+                    if(translations != null){
+                        translations.translateObjects();
                     }
                 }
                 //Find the viewer.
