@@ -33,7 +33,8 @@ public class NetworkMonoTests : Scene
         Assert.Equal(new[] { 10f, 0.3f }, new[] { view.viewer.weather.getCurrentWeatherSummary().temperatureC, view.viewer.weather.getCurrentWeatherSummary().trackWetness });
 
         Assert.True(PlayerLoop.RunUntil(() => track.getCar(11).getRaceProgress() > 0 && view.ui.ping.text == "A"));
-        Assert.Equal("LAP 1/10", view.ui.lap_counter.GetComponent<UnityEngine.UI.Text>().text);
+        // The leader's lap follows the cars' positions in the server's tick, so it may come a frame later.
+        Assert.True(PlayerLoop.RunUntil(() => view.ui.lap_counter.GetComponent<UnityEngine.UI.Text>().text == "LAP 1/10"));
     }
 
     [Fact]
